@@ -1,0 +1,6 @@
+/// <summary>
+/// Uses VertexJitter unchanged.
+/// </summary>
+public class PoolVertexJitter : VertexJitter {
+
+}

@@ -51,7 +51,7 @@ public class DeSpawner : MonoBehaviour
         }
     }
 
-    public void Despawn(Transform tr, bool obj)
+    public void Despawn(Transform tr, bool obj = true)
     {
         if (obj)
         {

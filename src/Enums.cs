@@ -66,3 +66,86 @@ public enum BRAVAFENProduct {
 
 
 };
+
+/// <summary>
+/// paragon perks; perk i unlocks at paragon level i
+/// </summary>
+public enum ParagonPerk {
+	None = 0,
+	CapsuleBonus,
+	FallSpeed,
+	ExplosionDelay,
+	ChangeDirSpeed,
+	JumpAngle,
+	BoostTime,
+	GameSpeed,
+	RunSpeed
+};
+
+/// <summary>
+/// causes of death; each name is kept as "death_" + name
+/// </summary>
+public enum DeathAchievements {
+	Pool,
+	Boulder,
+	NodeRing,
+	DeathArea,
+	TouchedGround,
+	Explosion,
+	Electricity,
+	LaserEnemy,
+	RandomLaser,
+	SideRay
+};
+
+/// <summary>
+/// unique nodes; loops skip the first and the last name
+/// </summary>
+public enum UniqueNodeID {
+	None = 0,
+	CircleRock,
+	HalfPyramid,
+	RectRock,
+	RockWithTelephonePole,
+	SideHouse2,
+	Sidehouse,
+	Stairs,
+	Thouse,
+	SRock,
+	Count
+};
+
+public enum MenuState {
+	Intro,
+	ModeSelect,
+	Settings,
+	Apparel,
+	Credits
+};
+
+public enum NewHighscoreType {
+	None = 0,
+	NoHighscore = None,
+	DailyHighscore,
+	CurrentVersionHighscore,
+	AlltimeHighscore
+};
+
+public enum SquareLinkType {
+	None = 0,
+	Down,
+	Up,
+	Left,
+	Right
+};
+
+public enum TutorialState {
+	Jump,
+	JumpLong,
+	JumpSeveralTimes,
+	Flip,
+	FlipAirborn,
+	CollectCapsuleA,
+	CollectCapsuleB,
+	End
+};

@@ -1,5 +1,4 @@
 using System;
-using Game;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -33,7 +32,7 @@ public class GhostPlayer : BasePlayer {
 			var jobj = JObject.Parse(recording);
 			// A recording made on a different seed describes different nodes, so fall back to the
 			// local one.
-			if (jobj.Value<int>("seed") != Game.Game.Seed)
+			if (jobj.Value<int>("seed") != Game.Seed)
 				recording = OFCIO.GetLocalRecording(GameSettings.CurrentMode.ToString());
 		}
 		else
@@ -49,7 +48,7 @@ public class GhostPlayer : BasePlayer {
 		var obj = JObject.Parse(recording);
 		// Events address nodes by grid square and index, so replaying against another seed would
 		// land on the wrong nodes.
-		if (obj.Value<int>("seed") != Game.Game.Seed)
+		if (obj.Value<int>("seed") != Game.Seed)
 		{
 			Destroy(gameObject);
 			return;
@@ -65,7 +64,7 @@ public class GhostPlayer : BasePlayer {
 		if (ViewMode)
 		{
 			isLocalPlayer = true;
-			Game.Game.player = this;
+			Game.player = this;
 		}
 		else
 		{
@@ -88,7 +87,7 @@ public class GhostPlayer : BasePlayer {
     /// For example, a timer of 3.0 s at a 0.02 s fixed step gives 150 steps.
     /// </summary>
     public void SetStartRecordingIndex() {
-        var currentTime = Game.Game.timer;
+        var currentTime = Game.timer;
         var timesteps = Mathf.FloorToInt(currentTime/Time.fixedDeltaTime);
         GetComponent<Playback>().SetTimestep(timesteps);
     }

@@ -67,7 +67,7 @@ public class HighscorePanelEntry : MonoBehaviour
         // The local-player marker is never shown on friends rows, even for your own score.
         IsLocalPlayer.SetActive(highscoreContainer.UserId == BRAVAFENAuthWizard.Instance.UserId && !isFacebook);
         _isFacebook = isFacebook;
-        score = highscoreContainer.Score;
+        score = (float)highscoreContainer.Score;
         Score.text = highscoreContainer.Score + string.Empty;
         Number.text = number + ":";
 

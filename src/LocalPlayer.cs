@@ -1,4 +1,3 @@
-using Game;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -39,7 +38,7 @@ public class LocalPlayer : BasePlayer {
         testTransform.SetParent(transform);
         testTransform.localPosition = Vector3.zero;
 
-		Game.Game.InitAllSingletons();
+		Game.InitAllSingletons();
 
 		if (GhostPlayer.ViewMode)
 		{
@@ -54,7 +53,7 @@ public class LocalPlayer : BasePlayer {
             }
 		}
 
-		Game.Game.player = this;
+		Game.player = this;
 
 		startPos = Mathf.FloorToInt(transform.position.y);
 
@@ -91,7 +90,7 @@ public class LocalPlayer : BasePlayer {
     public override void Update()
 	{
 		// Falling 30 units below the pool position counts as a death.
-		if (transform.position.y < Game.Game.poolPos - 30)
+		if (transform.position.y < Game.poolPos - 30)
 		{
 			Die("death_pool");
 			PlayerPrefs.SetInt("death_" + DeathAchievements.Pool, 1);
@@ -281,7 +280,7 @@ public class LocalPlayer : BasePlayer {
         var gridY = n.GridY;
         // The node is stored by grid square and by its index in that square, since Playback looks
         // it up the same way on the same seed.
-        var sqrNode = Game.Game.grid.GetSquareFromGridPosition(gridX, gridY).SpawnedNodes.IndexOf(n);
+        var sqrNode = Game.grid.GetSquareFromGridPosition(gridX, gridY).SpawnedNodes.IndexOf(n);
 
         Recorder.RecordSurface(gridX, gridY, sqrNode, normalizedParam, acceleration, landLerp, landValue, up, debugObj);
 
@@ -338,7 +337,7 @@ public class LocalPlayer : BasePlayer {
 		MusicManagerPlus.StartMusic("Death");
 		AudioManager.PlaySound("Death", 0f, 0.5f, 1f);
 		// Highscores
-	    float score = GameSettings.CurrentMode == GameMode.OnlyCapsules ? Game.Game.BonusTime : (Game.Game.timer + Game.Game.BonusTime);
+	    float score = GameSettings.CurrentMode == GameMode.OnlyCapsules ? Game.BonusTime : (Game.timer + Game.BonusTime);
 
 		if (score > 30)
 		{
@@ -347,7 +346,7 @@ public class LocalPlayer : BasePlayer {
 	    
 
         var newHighscoreType = LocalHighscores.Set(GameSettings.CurrentMode, score);
-		Game.Game.Instance.Timer.gameObject.SetActive(false);
+		Game.Instance.Timer.gameObject.SetActive(false);
 
 		if (newHighscoreType != NewHighscoreType.None && GameSettings.CurrentMode != GameMode.Tutorial)
 		{
@@ -359,10 +358,10 @@ public class LocalPlayer : BasePlayer {
             if (newHighscoreType == NewHighscoreType.AlltimeHighscore
                 || newHighscoreType == NewHighscoreType.CurrentVersionHighscore) {
 				PlayerPrefs.SetString(GameSettings.CurrentMode + "_recording", recording);
-				PlayerPrefs.SetInt(GameSettings.CurrentMode + "_highscoreSeed", Game.Game.Seed);
+				PlayerPrefs.SetInt(GameSettings.CurrentMode + "_highscoreSeed", Game.Seed);
 			}
 			if (!Application.isEditor)
-				HighscoreService.UploadNewHighscore(GameSettings.CurrentMode, Game.Game.Seed, (int)(score * 100), recording);
+				HighscoreService.UploadNewHighscore(GameSettings.CurrentMode, Game.Seed, (int)(score * 100), recording);
 			ShowPopupIfBeatFriend(score);
 		}
 
@@ -379,7 +378,7 @@ public class LocalPlayer : BasePlayer {
         // 4.
         totalClimb /= 9;
 
-	    Game.Game.Instance.EndgameMenu.Open(deathString, score, newHighscoreType == NewHighscoreType.AlltimeHighscore, totalClimb);
+	    Game.Instance.EndgameMenu.Open(deathString, score, newHighscoreType == NewHighscoreType.AlltimeHighscore, totalClimb);
 		base.Die(deathString);
 	}
 

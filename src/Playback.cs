@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Game;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -84,7 +83,7 @@ public class Playback : MonoBehaviour
 
 					var debugObj = new JObject();
 
-                    var n = Game.Game.grid.GetSquareFromGridPosition(gridX, gridY);
+                    var n = Game.grid.GetSquareFromGridPosition(gridX, gridY);
                     // A missing square or a node index that is out of range skips the landing
                     // instead of throwing.
                     if(n != null && n.SpawnedNodes.Count > sqrNode){

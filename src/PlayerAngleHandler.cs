@@ -1,4 +1,3 @@
-using Game;
 using UnityEngine;
 
 public class PlayerAngleHandler : MonoBehaviour
@@ -27,7 +26,7 @@ public class PlayerAngleHandler : MonoBehaviour
 		{
 			// While surfaced, the angle turns toward the surface normal at a rate scaled by game
 			// speed.
-			jumpAngle = Vector3.RotateTowards(jumpAngle, up, Time.deltaTime*jumpAngleRotationSpeed*Game.Game.gameSpeed, 0.1f);
+			jumpAngle = Vector3.RotateTowards(jumpAngle, up, Time.deltaTime*jumpAngleRotationSpeed*Game.gameSpeed, 0.1f);
 		}
 		else if(!player.jumping)
 		{

@@ -13,6 +13,6 @@ public class PlayerGraphics : MonoBehaviour
 	/// Closes half the remaining distance each frame, so the smoothing depends on frame rate.
 	/// </summary>
 	void LateUpdate () {
-		transform.position = Vector3.Lerp(transform.position, Game.Game.player.transform.position, lerpSpeed);
+		transform.position = Vector3.Lerp(transform.position, Game.player.transform.position, lerpSpeed);
 	}
 }

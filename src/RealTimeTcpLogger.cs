@@ -124,7 +124,7 @@ public class RealTimeTcpLogger
     /// Editor and offline sends are dropped. Non-mobile messages get a "pc" prefix on the metric
     /// name.
     /// </summary>
-    public static void TrySend(string trackingingString, bool async = true)
+    public static void TrySend(string trackingingString, bool async = true, bool autoStart = true, bool echo = true)
     {
         if (Application.isEditor) return;
         if (Application.internetReachability == NetworkReachability.NotReachable) return;

@@ -101,7 +101,7 @@ public class Recorder : MonoBehaviour
     public string Save(int suit, int rocket, int perk)
     {
 		var obj = new JObject();
-		obj.Add("seed", Game.Game.Seed);
+		obj.Add("seed", Game.Seed);
 		obj.Add("suit", suit);
 		obj.Add("rocket", rocket);
 		obj.Add("perk", perk);

@@ -1,4 +1,3 @@
-using OpenFeint.Store;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -112,12 +111,12 @@ public class SkinHandler : MonoBehaviour
         var rocket = GetRocket((Rocket)selectedRocket);
         // Product ids below 100 count as free; the default skins leave ProductId at its zero
         // default.
-        if ((int)rocket.ProductId < 100 || OpenFeint.Store.BRAVAFENStoreWrapper.OwnsProduct(rocket.ProductId))
+        if ((int)rocket.ProductId < 100 || BRAVAFENStoreWrapper.OwnsProduct(rocket.ProductId))
         {
             SelectedRocket = (SkinHandler.Rocket)selectedRocket;
             PlayerPrefs.SetInt("sSelectedRocket", selectedRocket);
         }
-        if ((int)suit.ProductId < 100 || OpenFeint.Store.BRAVAFENStoreWrapper.OwnsProduct(suit.ProductId))
+        if ((int)suit.ProductId < 100 || BRAVAFENStoreWrapper.OwnsProduct(suit.ProductId))
         {
             SelectedSuit = (SkinHandler.Suit)selectedSuit;
             PlayerPrefs.SetInt("sSelectedSuit", selectedSuit);
@@ -155,7 +154,7 @@ public class SkinHandler : MonoBehaviour
         SuitName.text = currentSkin.Name;
         // The button shows only for ids above 100, while Save and Purchase treat ids from 100 up
         // as paid; an id of exactly 100 counts as paid but gets no button.
-        PurchaseButtonSuit.SetActive(((int)currentSkin.ProductId > 100) && !OpenFeint.Store.BRAVAFENStoreWrapper.OwnsProduct(currentSkin.ProductId));
+        PurchaseButtonSuit.SetActive(((int)currentSkin.ProductId > 100) && !BRAVAFENStoreWrapper.OwnsProduct(currentSkin.ProductId));
     }
 
     public void RocketScrollLeft()
@@ -178,7 +177,7 @@ public class SkinHandler : MonoBehaviour
         MenuRocketMesh.renderer.material = material;
 
         RocketName.text = currentSkin.Name;
-        PurchaseButtonRocket.SetActive(((int)currentSkin.ProductId > 100) && !OpenFeint.Store.BRAVAFENStoreWrapper.OwnsProduct(currentSkin.ProductId));
+        PurchaseButtonRocket.SetActive(((int)currentSkin.ProductId > 100) && !BRAVAFENStoreWrapper.OwnsProduct(currentSkin.ProductId));
     }
 
     public void PurchaseSuit()

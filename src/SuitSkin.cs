@@ -1,4 +1,3 @@
-using OpenFeint.Store;
 using UnityEngine;
 
 /// <summary>

@@ -1,0 +1,28 @@
+// Stand-in of the Unity engine: audio clips, sources and the listener
+namespace UnityEngine
+{
+    public enum AudioRolloffMode { Logarithmic, Linear, Custom }
+
+    public sealed class AudioClip : Object
+    {
+        public float length { get; internal set; }
+    }
+
+    public sealed class AudioListener : Behaviour { }
+
+    public sealed class AudioSource : Behaviour
+    {
+        public AudioClip clip { get; set; }
+        public float volume { get; set; } = 1f;
+        public float pitch { get; set; } = 1f;
+        public float pan { get; set; }
+        public float dopplerLevel { get; set; } = 1f;
+        public bool bypassEffects { get; set; }
+        public bool loop { get; set; }
+        public float time { get; set; }
+        public AudioRolloffMode rolloffMode { get; set; }
+        public bool isPlaying { get { return false; } }
+        public void Play() { }
+        public void Stop() { }
+    }
+}

@@ -1,0 +1,141 @@
+// Stand-in of the Unity engine: camera, renderers, materials, meshes, textures, sprites, lights, particles and animation
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public sealed class Camera : Behaviour
+    {
+        public static Camera main { get; internal set; }
+        public float orthographicSize { get; set; } = 5f;
+        public Vector3 ViewportToWorldPoint(Vector3 position) { return Vector3.zero; }
+        public Vector3 WorldToViewportPoint(Vector3 position) { return Vector3.zero; }
+    }
+
+    public static class RenderSettings
+    {
+        public static Color ambientLight { get; set; } = new Color(0.2f, 0.2f, 0.2f, 1f);
+    }
+
+    public class Renderer : Component
+    {
+        public bool enabled { get; set; } = true;
+        public bool isVisible { get; internal set; }
+        public Material material { get; set; }
+        public Material sharedMaterial { get { return material; } set { material = value; } }
+        public Material[] materials { get; set; }
+    }
+
+    public sealed class SpriteRenderer : Renderer
+    {
+        public Sprite sprite { get; set; }
+        public Color color { get; set; } = Color.white;
+    }
+
+    public sealed class LineRenderer : Renderer
+    {
+        public void SetVertexCount(int count) { }
+        public void SetPosition(int index, Vector3 position) { }
+        public void SetWidth(float start, float end) { }
+        public void SetColors(Color start, Color end) { }
+    }
+
+    public sealed class TrailRenderer : Renderer
+    {
+        public float time { get; set; } = 5f;
+        public float startWidth { get; set; } = 1f;
+    }
+
+    public sealed class SkinnedMeshRenderer : Renderer
+    {
+        public Mesh sharedMesh { get; set; }
+    }
+
+    public sealed class MeshFilter : Component
+    {
+        public Mesh mesh { get; set; }
+    }
+
+    public sealed class Mesh : Object
+    {
+        Vector3[] v = new Vector3[0];
+        public Vector3[] vertices { get { return (Vector3[])v.Clone(); } set { v = (Vector3[])value.Clone(); } }
+        public void RecalculateNormals() { }
+        public void MarkDynamic() { }
+    }
+
+    public sealed class Shader : Object
+    {
+        public static Shader Find(string name) { return new Shader { name = name }; }
+    }
+
+    public class Material : Object
+    {
+        readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
+        public Shader shader { get; set; }
+        public Color GetColor(string propertyName) { Color c; colors.TryGetValue(propertyName, out c); return c; }
+        public void SetColor(string propertyName, Color color) { colors[propertyName] = color; }
+    }
+
+    public class Texture : Object
+    {
+        public int width { get; internal set; }
+        public int height { get; internal set; }
+    }
+
+    public sealed class Texture2D : Texture
+    {
+        Color[] pixels;
+        internal Texture2D(int width, int height) { this.width = width; this.height = height; pixels = new Color[width * height]; }
+        public Color[] GetPixels() { return (Color[])pixels.Clone(); }
+        public void SetPixels(Color[] colors) { pixels = (Color[])colors.Clone(); }
+        public void Apply() { }
+    }
+
+    public sealed class Sprite : Object
+    {
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude) { return new Sprite { name = texture.name }; }
+    }
+
+    public sealed class TextMesh : Component
+    {
+        public string text { get; set; }
+    }
+
+    public sealed class Light : Behaviour
+    {
+        public float intensity { get; set; } = 1f;
+        public Color color { get; set; } = Color.white;
+    }
+
+    public sealed class ParticleSystem : Component
+    {
+        public bool enableEmission { get; set; } = true;
+        public float startSize { get; set; } = 1f;
+        public float gravityModifier { get; set; }
+        public bool loop { get; set; } = true;
+        public void Play() { }
+        public void Stop() { }
+        public bool IsAlive() { return false; }
+    }
+
+    public sealed class Animator : Behaviour
+    {
+        string state = "";
+        public float speed { get; set; } = 1f;
+        public void Play(string stateName) { state = stateName; }
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(state); }
+        public void SetTrigger(string name) { }
+        public void ResetTrigger(string name) { }
+        public void SetBool(string name, bool value) { }
+        public void SetFloat(string name, float value) { }
+        public void SetLookAtPosition(Vector3 lookAtPosition) { }
+        public void SetLookAtWeight(float weight) { }
+    }
+
+    public struct AnimatorStateInfo
+    {
+        readonly string state;
+        internal AnimatorStateInfo(string state) { this.state = state; }
+        public bool IsName(string name) { return name == state; }
+    }
+}

@@ -1,8 +1,11 @@
 // Stand-in of the Unity engine: application, scenes, screen, system info, time, logging, prefs, resources, script attributes
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
+using System.Text.Json;
 
 namespace UnityEngine
 {
@@ -16,9 +19,9 @@ namespace UnityEngine
         public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
         public static int targetFrameRate { get; set; } = -1;
         public static string loadedLevelName { get; internal set; } = "";
-        public static void LoadLevel(string name) { loadedLevelName = name; }
-        public static AsyncOperation LoadLevelAsync(string levelName) { loadedLevelName = levelName; return new AsyncOperation(); }
-        public static void Quit() { }
+        public static void LoadLevel(string name) { Engine.LoadLevel(name); }
+        public static AsyncOperation LoadLevelAsync(string levelName) { return Engine.LoadLevelAsync(levelName); }
+        public static void Quit() { Engine.QuitRequested = true; PlayerPrefs.Save(); }
         public static void ExternalCall(string functionName, params object[] args) { Console.WriteLine(functionName + "(" + string.Join(", ", args) + ")"); }
     }
 
@@ -70,18 +73,33 @@ namespace UnityEngine
 
     public static class PlayerPrefs
     {
-        static readonly Dictionary<string, object> prefs = new Dictionary<string, object>();
-        static T Get<T>(string key, T defaultValue) { object v; return prefs.TryGetValue(key, out v) && v is T ? (T)v : defaultValue; }
+        static Dictionary<string, object> prefs;
+        static Dictionary<string, object> Prefs { get { if (prefs == null) Load(); return prefs; } }
+        static T Get<T>(string key, T defaultValue) { object v; return Prefs.TryGetValue(key, out v) && v is T ? (T)v : defaultValue; }
         public static int GetInt(string key, int defaultValue = 0) { return Get(key, defaultValue); }
         public static float GetFloat(string key, float defaultValue = 0f) { return Get(key, defaultValue); }
         public static string GetString(string key, string defaultValue = "") { return Get(key, defaultValue); }
-        public static void SetInt(string key, int value) { prefs[key] = value; }
-        public static void SetFloat(string key, float value) { prefs[key] = value; }
-        public static void SetString(string key, string value) { prefs[key] = value; }
-        public static bool HasKey(string key) { return prefs.ContainsKey(key); }
-        public static void DeleteKey(string key) { prefs.Remove(key); }
-        public static void DeleteAll() { prefs.Clear(); }
-        public static void Save() { }
+        public static void SetInt(string key, int value) { Prefs[key] = value; }
+        public static void SetFloat(string key, float value) { Prefs[key] = value; }
+        public static void SetString(string key, string value) { Prefs[key] = value; }
+        public static bool HasKey(string key) { return Prefs.ContainsKey(key); }
+        public static void DeleteKey(string key) { Prefs.Remove(key); }
+        public static void DeleteAll() { Prefs.Clear(); }
+        // The file holds one object per value type: {"int":{...},"float":{...},"string":{...}}
+        public static void Save()
+        {
+            Dictionary<string, Dictionary<string, object>> file = new Dictionary<string, Dictionary<string, object>> { { "int", new Dictionary<string, object>() }, { "float", new Dictionary<string, object>() }, { "string", new Dictionary<string, object>() } };
+            foreach (KeyValuePair<string, object> p in Prefs) file[p.Value is int ? "int" : p.Value is float ? "float" : "string"][p.Key] = p.Value;
+            File.WriteAllText(Engine.PrefsPath, JsonSerializer.Serialize(file, new JsonSerializerOptions { WriteIndented = true }));
+        }
+        internal static void Load()
+        {
+            prefs = new Dictionary<string, object>();
+            if (!File.Exists(Engine.PrefsPath)) return;
+            foreach (KeyValuePair<string, Dictionary<string, JsonElement>> kind in JsonSerializer.Deserialize<Dictionary<string, Dictionary<string, JsonElement>>>(File.ReadAllText(Engine.PrefsPath)))
+                foreach (KeyValuePair<string, JsonElement> p in kind.Value)
+                    prefs[p.Key] = kind.Key == "int" ? p.Value.GetInt32() : kind.Key == "float" ? p.Value.GetSingle() : (object)p.Value.GetString();
+        }
     }
 
     public sealed class TextAsset : Object
@@ -89,11 +107,31 @@ namespace UnityEngine
         public string text { get; internal set; }
     }
 
+    // Prefabs the host registered, text files under Resources next to the assemblies, and blank art, each loaded once
     public static class Resources
     {
-        public static Object Load(string path) { return null; }
-        public static Object Load(string path, Type systemTypeInstance) { return null; }
-        public static T Load<T>(string path) where T : Object { return null; }
+        static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
+        public static Object Load(string path) { return Load(path, typeof(Object)); }
+        public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
+        public static Object Load(string path, Type systemTypeInstance)
+        {
+            GameObject prefab;
+            if (Engine.prefabs.TryGetValue(path, out prefab)) return systemTypeInstance.IsInstanceOfType(prefab) ? prefab : null;
+            string name = path.Substring(path.LastIndexOf('/') + 1), dir = Path.Combine(AppContext.BaseDirectory, "Resources", Path.GetDirectoryName(path));
+            string file = Directory.Exists(dir) ? Directory.GetFiles(dir, name + ".*").FirstOrDefault() : null;
+            Type t = systemTypeInstance != typeof(Object) ? systemTypeInstance : file != null ? typeof(TextAsset) : typeof(Texture2D);
+            Object found;
+            if (loaded.TryGetValue(t.Name + ":" + path, out found)) return found;
+            if (t == typeof(TextAsset) && file != null) found = new TextAsset { text = File.ReadAllText(file) };
+            else if (t == typeof(Mesh)) found = new Mesh { vertices = new[] { new Vector3(-0.5f, -0.5f, 0f), new Vector3(0.5f, -0.5f, 0f), new Vector3(0.5f, 0.5f, 0f), new Vector3(-0.5f, 0.5f, 0f) } };
+            else if (t == typeof(Material)) found = new Material();
+            else if (t == typeof(Texture2D)) found = new Texture2D(8, 8);
+            else if (t == typeof(AudioClip)) found = new AudioClip { length = 1f };
+            else if (t == typeof(Sprite)) found = new Sprite();
+            else return null;
+            found.name = name;
+            return loaded[t.Name + ":" + path] = found;
+        }
     }
 
     public sealed class HideInInspector : Attribute { }

@@ -21,8 +21,9 @@ namespace UnityEngine
         public bool loop { get; set; }
         public float time { get; set; }
         public AudioRolloffMode rolloffMode { get; set; }
-        public bool isPlaying { get { return false; } }
-        public void Play() { }
-        public void Stop() { }
+        [System.NonSerialized] double playedAt = -1;
+        public bool isPlaying { get { return playedAt >= 0 && clip != null && (loop || Engine.realTime - playedAt < clip.length); } }
+        public void Play() { playedAt = Engine.realTime; }
+        public void Stop() { playedAt = -1; }
     }
 }

@@ -5,12 +5,34 @@ namespace UnityEngine
 {
     public static class Input
     {
-        public static readonly HashSet<KeyCode> keysHeld = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
-        public static Touch[] touches = new Touch[0];
+        internal static readonly HashSet<KeyCode> keysHeld = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
+        internal static readonly List<KeyCode> queue = new List<KeyCode>(); // a release is queued as the key's complement
+        internal static Vector2? touchAt;
+        static Touch[] current = new Touch[0];
+        public static Touch[] touches { get { return current; } }
         public static bool GetKey(KeyCode key) { return keysHeld.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return keysUp.Contains(key); }
         public static bool anyKeyDown { get { return keysDown.Count > 0; } }
+
+        internal static void NextFrame()
+        {
+            keysDown.Clear();
+            keysUp.Clear();
+            foreach (KeyCode k in queue)
+                if (k >= 0) { if (keysHeld.Add(k)) keysDown.Add(k); }
+                else if (keysHeld.Remove(~k)) keysUp.Add(~k);
+            queue.Clear();
+            bool was = current.Length > 0 && current[0].phase != TouchPhase.Ended;
+            if (touchAt == null) current = was ? new[] { new Touch { position = current[0].position, phase = TouchPhase.Ended } } : new Touch[0];
+            else current = new[] { new Touch { position = touchAt.Value, phase = !was ? TouchPhase.Began : (current[0].position - touchAt.Value).sqrMagnitude == 0f ? TouchPhase.Stationary : TouchPhase.Moved } };
+        }
+        internal static void Clear()
+        {
+            keysHeld.Clear(); keysDown.Clear(); keysUp.Clear(); queue.Clear();
+            touchAt = null;
+            current = new Touch[0];
+        }
     }
 
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }

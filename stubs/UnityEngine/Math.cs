@@ -201,8 +201,9 @@ namespace UnityEngine
     public static class Random
     {
         static int s;
-        static System.Random r = new System.Random(0);
-        public static int seed { get { return s; } set { s = value; r = new System.Random(value); } }
+        static System.Random rng;
+        static System.Random r { get { if (rng == null) seed = Engine.RandomSeed; return rng; } }
+        public static int seed { get { return s; } set { s = value; rng = new System.Random(value); } }
         public static float value { get { return r.Next(0x1000001) / (float)0x1000000; } }
         public static int Range(int min, int max) { return max > min ? r.Next(min, max) : min; }
         public static float Range(float min, float max) { return min + (max - min) * value; }

@@ -1,14 +1,30 @@
 // Stand-in of the Unity engine: camera, renderers, materials, meshes, textures, sprites, lights, particles and animation
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
+    // A perspective camera looking along its forward; the main one is the first enabled camera tagged MainCamera
     public sealed class Camera : Behaviour
     {
-        public static Camera main { get; internal set; }
+        public static Camera main { get { return (Camera)Engine.components.Find(c => c is Camera && !c.destroyed && ((Camera)c).enabled && c.tag == "MainCamera" && c.gameObject.activeInHierarchy); } }
+        public float fieldOfView { get; set; } = 60f;
         public float orthographicSize { get; set; } = 5f;
-        public Vector3 ViewportToWorldPoint(Vector3 position) { return Vector3.zero; }
-        public Vector3 WorldToViewportPoint(Vector3 position) { return Vector3.zero; }
+        float Tan { get { return (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad); } }
+        float Aspect { get { return (float)Screen.width / Screen.height; } }
+        public Vector3 ViewportToWorldPoint(Vector3 position)
+        {
+            Transform t = transform;
+            float h = position.z * Tan, w = h * Aspect;
+            return t.position + t.forward * position.z + t.right * ((position.x * 2f - 1f) * w) + t.up * ((position.y * 2f - 1f) * h);
+        }
+        public Vector3 WorldToViewportPoint(Vector3 position)
+        {
+            Transform t = transform;
+            Vector3 d = position - t.position;
+            float z = Vector3.Dot(d, t.forward), h = z * Tan, w = h * Aspect;
+            return new Vector3(Vector3.Dot(d, t.right) / w * 0.5f + 0.5f, Vector3.Dot(d, t.up) / h * 0.5f + 0.5f, z);
+        }
     }
 
     public static class RenderSettings
@@ -19,10 +35,31 @@ namespace UnityEngine
     public class Renderer : Component
     {
         public bool enabled { get; set; } = true;
-        public bool isVisible { get; internal set; }
+        [NonSerialized] bool visible;
+        public bool isVisible { get { return visible; } }
         public Material material { get; set; }
         public Material sharedMaterial { get { return material; } set { material = value; } }
         public Material[] materials { get; set; }
+
+        // Each frame: visible while enabled, active and its position is in the main camera's view
+        internal static void UpdateVisibility()
+        {
+            Camera cam = Camera.main;
+            foreach (Component c in Engine.components.ToArray())
+            {
+                Renderer r = c as Renderer;
+                if (r == null || r.destroyed) continue;
+                bool live = r.gameObject.activeInHierarchy, now = false;
+                if (live && r.enabled && cam != null)
+                {
+                    Vector3 v = cam.WorldToViewportPoint(r.transform.position);
+                    now = v.z > 0f && v.x >= 0f && v.x <= 1f && v.y >= 0f && v.y <= 1f;
+                }
+                if (now == r.visible) continue;
+                r.visible = now;
+                if (live) r.gameObject.SendMessage(now ? "OnBecameVisible" : "OnBecameInvisible");
+            }
+        }
     }
 
     public sealed class SpriteRenderer : Renderer
@@ -120,7 +157,7 @@ namespace UnityEngine
 
     public sealed class Animator : Behaviour
     {
-        string state = "";
+        [NonSerialized] string state = "";
         public float speed { get; set; } = 1f;
         public void Play(string stateName) { state = stateName; }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(state); }

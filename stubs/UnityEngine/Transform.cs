@@ -1,4 +1,5 @@
 // Stand-in of the Unity engine: Transform (the parent/child hierarchy with local and world pose) and RectTransform
+using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -6,8 +7,8 @@ namespace UnityEngine
 {
     public class Transform : Component, IEnumerable
     {
-        readonly List<Transform> children = new List<Transform>();
-        Transform p;
+        [NonSerialized] readonly List<Transform> children = new List<Transform>();
+        [NonSerialized] Transform p;
         public Vector3 localPosition { get; set; }
         public Quaternion localRotation { get; set; } = Quaternion.identity;
         public Vector3 localScale { get; set; } = Vector3.one;
@@ -25,7 +26,7 @@ namespace UnityEngine
         public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
         public Vector3 lossyScale { get { return p == null ? localScale : Vector3.Scale(p.lossyScale, localScale); } }
         public Vector3 up { get { return rotation * Vector3.up; } set { rotation = Quaternion.FromToRotation(Vector3.up, value); } }
-        public Vector3 right { get { return rotation * Vector3.right; } }
+        public Vector3 right { get { return rotation * Vector3.right; } set { rotation = Quaternion.FromToRotation(Vector3.right, value); } }
         public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value, Vector3.up); } }
         public Transform parent { get { return p; } set { SetParent(value); } }
         public int childCount { get { return children.Count; } }
@@ -36,13 +37,16 @@ namespace UnityEngine
         {
             Vector3 wp = position, ws = lossyScale;
             Quaternion wr = rotation;
-            if (p != null) p.children.Remove(this);
-            p = parent;
-            if (p != null) p.children.Add(this);
+            bool was = gameObject.activeInHierarchy;
+            Detach();
+            if (parent != null) Attach(parent);
             position = wp;
             rotation = wr;
             localScale = p == null ? ws : Divide(ws, p.lossyScale);
+            Engine.ActiveChanged(gameObject, was);
         }
+        internal void Attach(Transform parent) { p = parent; p.children.Add(this); }
+        internal void Detach() { if (!ReferenceEquals(p, null)) p.children.Remove(this); p = null; }
         // Takes the place of the transform o in the hierarchy (a RectTransform added over the Transform)
         internal void Replace(Transform o)
         {

@@ -1,4 +1,5 @@
 // Stand-in of the Unity engine: uGUI (UnityEngine.UI), UnityEvent (UnityEngine.Events), event-system types, Canvas
+using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -17,9 +18,10 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
 
+    // Listeners added at run time are not part of an object's data: a clone's event starts without them
     public class UnityEvent
     {
-        UnityAction calls;
+        [NonSerialized] UnityAction calls;
         public void AddListener(UnityAction call) { calls += call; }
         public void RemoveListener(UnityAction call) { calls -= call; }
         public void Invoke() { if (calls != null) calls(); }
@@ -27,7 +29,7 @@ namespace UnityEngine.Events
 
     public abstract class UnityEvent<T0>
     {
-        UnityAction<T0> calls;
+        [NonSerialized] UnityAction<T0> calls;
         public void AddListener(UnityAction<T0> call) { calls += call; }
         public void RemoveListener(UnityAction<T0> call) { calls -= call; }
         public void Invoke(T0 arg0) { if (calls != null) calls(arg0); }
@@ -95,5 +97,12 @@ namespace UnityEngine.UI
         public SliderEvent onValueChanged { get; set; } = new SliderEvent();
         float v;
         public float value { get { return v; } set { if (v != value) { v = value; onValueChanged.Invoke(value); } } }
+    }
+
+    public class InputField : Selectable
+    {
+        public class SubmitEvent : UnityEvent<string> { }
+        public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
+        public string text { get; set; } = "";
     }
 }

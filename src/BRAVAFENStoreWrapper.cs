@@ -72,6 +72,8 @@ public class BRAVAFENStoreWrapper
 
     public static void RestorePurchases()
     {
+        foreach (var item in IAP.androidPurchasedItems)
+            RestorePurchase(item.productId);
     }
 
     private static void RestorePurchase(string productId)

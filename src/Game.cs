@@ -22,6 +22,7 @@ public class Game : MonoBehaviour {
         }
 
 		AudioManager.Init();
+		NotificationHandler.Init();
 
 		LinkedNode.InitBase();
     }

@@ -117,8 +117,9 @@ class RealTimeAsyncTcpLogger
 public class RealTimeTcpLogger
 {
     private static RealTimeAsyncTcpLogger _logger;
-    private static string host = "tracking.example";
-    private static int port = 8125;
+    private static Newtonsoft.Json.Linq.JObject settings = Newtonsoft.Json.Linq.JObject.Parse(Resources.Load<TextAsset>("AppSettings").text);
+    private static string host = settings.Value<string>("trackingHost") ?? "tracking.example";
+    private static int port = settings.Value<int?>("trackingPort") ?? 8125;
 
     /// <summary>
     /// Editor and offline sends are dropped. Non-mobile messages get a "pc" prefix on the metric

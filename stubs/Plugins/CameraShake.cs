@@ -1,4 +1,4 @@
-// Replacement of the camera-shake asset: shakes every camera that carries it.
+// Replacement of the camera-shake asset: plain, as rendering is here; a shake moves nothing.
 using UnityEngine;
 
 namespace Thinksquirrel.Utilities

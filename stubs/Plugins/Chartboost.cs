@@ -1,4 +1,4 @@
-// Stand-in of the interstitial-ads SDK: caches and shows nothing.
+// Stand-in of the interstitial-ads SDK: prints what it is asked to cache or show; shows nothing.
 using UnityEngine;
 
 namespace ChartboostSDK
@@ -10,7 +10,14 @@ namespace ChartboostSDK
 
 	public class Chartboost : MonoBehaviour
 	{
-		public static void cacheInterstitial(CBLocation location) { }
-		public static void showInterstitial(CBLocation location) { }
+		public static void cacheInterstitial(CBLocation location)
+		{
+			Debug.Log("Chartboost.cacheInterstitial");
+		}
+
+		public static void showInterstitial(CBLocation location)
+		{
+			Debug.Log("Chartboost.showInterstitial");
+		}
 	}
 }

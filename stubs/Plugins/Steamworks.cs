@@ -1,4 +1,4 @@
-// Stand-in of the Steam SDK wrapper: no friends; no callback is ever raised.
+// Stand-in of the Steam SDK wrapper: prints what it is asked; no friends; no callback is ever raised.
 namespace Steamworks
 {
 	public enum EFriendFlags { k_EFriendFlagImmediate }
@@ -22,7 +22,12 @@ namespace Steamworks
 
 	public static class SteamFriends
 	{
-		public static int GetFriendCount(EFriendFlags flags) { return 0; }
+		public static int GetFriendCount(EFriendFlags flags)
+		{
+			UnityEngine.Debug.Log("SteamFriends.GetFriendCount " + flags);
+			return 0;
+		}
+
 		public static CSteamID GetFriendByIndex(int index, EFriendFlags flags) { return new CSteamID(); }
 	}
 }

@@ -36,13 +36,22 @@ public class SettingsPanel : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		
+		if (PressButton.activeSelf && Input.anyKeyDown) {
+			var key = System.Array.Find((KeyCode[])System.Enum.GetValues(typeof(KeyCode)), Input.GetKey);
+			if (InputManager.IsValidInput(key)) {
+				if (controlInputIsJump) InputManager.JumpKey = key; else InputManager.FlipKey = key;
+				JumpButton.text = InputManager.JumpKey.ToString();
+				FlipButton.text = InputManager.FlipKey.ToString();
+				PressButton.SetActive(false);
+			}
+		}
 	}
 
     void OnEnable () {
         // Blocks the test sound until 0.6 s after the panel opens, since SoundExample needs half a
         // second past lastSound.
         lastSound = Time.time + 0.1f;
+        resolutions = Screen.resolutions;
         JumpButton.text = InputManager.JumpKey.ToString();
         FlipButton.text = InputManager.FlipKey.ToString();
 

@@ -104,6 +104,14 @@ public class InputManager : MonoBehaviour
 			else if (t.phase == TouchPhase.Ended && t.fingerId == jumpFingerID && player.gameObject.activeSelf)
 				StopJumpInput();
 		}
+
+		// The PC build plays with the bound keys.
+		if (Input.GetKeyDown (JumpKey) && player.gameObject.activeSelf)
+			JumpInput ();
+		else if (Input.GetKeyUp (JumpKey) && player.gameObject.activeSelf)
+			StopJumpInput ();
+		if (Input.GetKeyDown (FlipKey))
+			Flip ();
 	}
 	
 	/// <summary>

@@ -154,8 +154,7 @@ public class LinkedNode : MonoBehaviour
 				}
             }
         }
-        // Next(0, Length-1) is Next(0, 1), which always returns 0.
-        Node otherNode = closestNodes[rand.Next(0, closestNodes.Length-1)];
+        Node otherNode = closestNodes[rand.Next(0, closestNodes.Length)];
         if(otherNode == null) return;
         
         LinkedNode linkData = node.GetComponent<LinkedNode>();

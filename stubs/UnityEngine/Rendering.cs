@@ -41,7 +41,9 @@ namespace UnityEngine
         public Material sharedMaterial { get { return material; } set { material = value; } }
         public Material[] materials { get; set; }
 
-        // Each frame: visible while enabled, active and its position is in the main camera's view
+        internal virtual List<Vector3> Points() { return new List<Vector3> { transform.position }; }
+
+        // Each frame: visible while enabled, active and its position (a line: the box around its points) is in the main camera's view
         internal static void UpdateVisibility()
         {
             Camera cam = Camera.main;
@@ -52,8 +54,8 @@ namespace UnityEngine
                 bool live = r.gameObject.activeInHierarchy, now = false;
                 if (live && r.enabled && cam != null)
                 {
-                    Vector3 v = cam.WorldToViewportPoint(r.transform.position);
-                    now = v.z > 0f && v.x >= 0f && v.x <= 1f && v.y >= 0f && v.y <= 1f;
+                    List<Vector3> v = r.Points().ConvertAll(p => cam.WorldToViewportPoint(p));
+                    now = v.TrueForAll(p => p.z > 0f) && v.Exists(p => p.x >= 0f) && v.Exists(p => p.x <= 1f) && v.Exists(p => p.y >= 0f) && v.Exists(p => p.y <= 1f);
                 }
                 if (now == r.visible) continue;
                 r.visible = now;
@@ -70,8 +72,10 @@ namespace UnityEngine
 
     public sealed class LineRenderer : Renderer
     {
-        public void SetVertexCount(int count) { }
-        public void SetPosition(int index, Vector3 position) { }
+        List<Vector3> points = new List<Vector3>();
+        public void SetVertexCount(int count) { while (points.Count < count) points.Add(Vector3.zero); points.RemoveRange(count, points.Count - count); }
+        public void SetPosition(int index, Vector3 position) { while (points.Count <= index) points.Add(Vector3.zero); points[index] = position; }
+        internal override List<Vector3> Points() { return points.Count > 0 ? points : base.Points(); }
         public void SetWidth(float start, float end) { }
         public void SetColors(Color start, Color end) { }
     }

@@ -39,6 +39,18 @@ public class Wire : MonoBehaviour
     }
 }
 
+/// <summary>Names a copy made at run time after its place under its parent (PerkChoice1 ...), so a script can click one.</summary>
+public class PlaceName : MonoBehaviour
+{
+    public string Prefix;
+
+    void OnEnable()
+    {
+        for (int i = 0; transform.parent != null && i < transform.parent.childCount; i++)
+            if (transform.parent.GetChild(i) == transform) name = Prefix + (i + 1);
+    }
+}
+
 /// <summary>
 /// Small builders for scene objects and prefabs. Roots are made inactive, so nothing wakes before its fields are set;
 /// Wake activates the roots of a scene at the end of its builder.

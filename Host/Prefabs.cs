@@ -144,6 +144,7 @@ static class Prefabs
 
         Boulder b = Get<Boulder>(Dangerous(Go("Boulder", null, typeof(TrailRenderer), typeof(Boulder))));
         b.trail = Get<TrailRenderer>(b.gameObject);
+        Get<CircleCollider2D>(b.gameObject).radius = 6;
         BoulderVisibleRelay r = Get<BoulderVisibleRelay>(Go("Rock", b.transform, typeof(Renderer), typeof(BoulderVisibleRelay)));
         r.boulder = b;
         r.ViewModeMaterial = Art<Material>("materials/ghost_boulder");
@@ -179,6 +180,7 @@ static class Prefabs
 
         SideRay s = Get<SideRay>(Go("SideRay", null, typeof(LineRenderer), typeof(AudioSource), typeof(SideRay)));
         s.lineRenderer = Get<LineRenderer>(s.gameObject);
+        s.speed = 45;
         s.lights = new[] { Add<Light>("Light", s.transform) };
         s.FakeLight = Go("FakeLight", s.transform, typeof(Renderer));
         SideRay = Prefab(s.gameObject);

@@ -49,7 +49,7 @@ public static class Program
             switch (w[0])
             {
                 case "": return "";
-                case "wait": Engine.RunSeconds(Number(rest)); return "";
+                case "wait": Wait(Number(rest)); return "";
                 case "press": Engine.Press(Key(rest)); return "";
                 case "release": Engine.Release(Key(rest)); return "";
                 case "touch": Engine.Touch(new Vector2(Number(name), Number(value))); return "";
@@ -83,6 +83,12 @@ public static class Program
         catch (FormatException) { return "bad number in: " + line; }
         catch (ArgumentException) { return "unknown key in: " + line; }
         catch (Exception e) { return "Error: " + (e.InnerException ?? e); }
+    }
+
+    /// <summary>Runs the frames of that many seconds, each giving outside work (the server's replies) a millisecond.</summary>
+    static void Wait(float seconds)
+    {
+        for (int i = (int)Math.Round(seconds / Engine.FrameTime); i > 0; i--) { Engine.RunFrames(1); System.Threading.Thread.Sleep(1); }
     }
 
     static float Number(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }

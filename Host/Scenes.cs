@@ -118,6 +118,8 @@ static class Scenes
         cube.UnlocksAtLevelText = Txt(sel, "UnlocksAt").gameObject;
         Button play = Btn(sel, "Play", null, cube, "StartGame", -1000);
         play.gameObject.AddComponent<OnButton>().Key = KeyCode.Return;
+        // SetPurchaseInfo disables Play's own button for a mode not owned; the click then falls through to this one
+        Btn(play.transform, "Watch", null, cube, "StartGame", -1000);
         cube.PlayButton = play.gameObject;
         cube.PurchaseButton = Btn(sel, "Buy", "buy", cube, "OnBtnPurchase").gameObject;
         cube.WatchDemoPrompt = Off(Txt(sel, "DemoPrompt", "demo_prompt").gameObject);
@@ -193,6 +195,7 @@ static class Scenes
         pp.DescriptionText = Txt(pp.transform, "Description");
         Button choice = Btn(pp.transform, "PerkChoice", null);
         choice.gameObject.AddComponent<Outline>();
+        choice.gameObject.AddComponent<PlaceName>().Prefix = "PerkChoice";
         pp.ButtonPrefab = Off(choice.gameObject);
         Btn(pp.transform, "Close", "close", pp, "Close");
     }
@@ -381,7 +384,7 @@ static class Scenes
     /// <summary>The player's rig, or the ghost's: the same model, rocket, jet pack and look targets.</summary>
     static BasePlayer Rig(string name, Type type)
     {
-        GameObject go = Go(name, null, typeof(Rigidbody2D), typeof(AudioSource), typeof(CircleCollider2D), typeof(PlayerAngleHandler),
+        GameObject go = Go(name, null, typeof(Rigidbody2D), typeof(AudioSource), typeof(PlayerAngleHandler),
             typeof(PlayerTargetTransformHandler), typeof(JetPackHandler), type);
         Transform t = go.transform;
         BasePlayer p = (BasePlayer)go.GetComponent(type);
@@ -435,7 +438,9 @@ static class Scenes
             ghost.TurnOffUnlessViewMode = new UnityEngine.Object[] { aim.lineRenderer.gameObject, Get<AudioSource>(go) };
             return p;
         }
+        // Only the player has a body to collide with: the ghost touches nothing
         go.tag = "Player";
+        go.AddComponent<CircleCollider2D>();
         local.Recorder = go.AddComponent<Recorder>();
         go.AddComponent<PlayerSpeedHelper>().player = local;
         PlayerLineIntersection line = go.AddComponent<PlayerLineIntersection>();
@@ -443,12 +448,17 @@ static class Scenes
         line.AdditionalPointB = At("PointB", t, 0, -2);
         local.ClosestPosTransform = At("ClosestPos", t, 0, -3.45f);
         GameObject feet = Go("Feet", t, typeof(CircleCollider2D), typeof(PlayerLandCol));
+        feet.tag = "Player";
         feet.transform.localPosition = new Vector3(0, -2.5f, 0);
         local.LandingColliders = new Collider2D[] { Get<CircleCollider2D>(feet) };
         HitBoxHandler hits = Get<HitBoxHandler>(Go("Hitboxes", t, typeof(HitBoxHandler)));
         hits.anim = p.MeshAnimator;
         foreach (string state in new[] { "RUNNING", "FALLING", "HARD LANDING" })
-            Go(state + " hitbox", hits.transform, typeof(CircleCollider2D), typeof(PlayerVul)).tag = "Player";
+        {
+            GameObject box = Go(state + " hitbox", hits.transform, typeof(CircleCollider2D), typeof(PlayerVul));
+            box.tag = "Player";
+            Get<CircleCollider2D>(box).radius = 2.5f;
+        }
         return p;
     }
 }

@@ -67,7 +67,7 @@ public class ModeSelectCanvas : MonoBehaviour {
         double maxMod = System.Math.Round(ProgressionManager.BaseParagonPointModifier(mode), 1);
         // One is subtracted so the bar shows only the bonus; a modifier of 1.4 against a base of
         // 2.0 reads "0.4/2".
-        double curMod = System.Math.Round(ProgressionManager.GetParagonPointModifier(mode), 1) - 1;
+        double curMod = System.Math.Round(ProgressionManager.GetParagonPointModifier(mode) - 1, 1);
         ParagonModifier.text = curMod + "/" + maxMod;
         ParagonModImage.fillAmount = Mathf.InverseLerp(0, (float)maxMod, (float)curMod);
 

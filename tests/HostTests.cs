@@ -9,10 +9,10 @@ using Xunit;
 /// <summary>The jobs of the start, through the scenes as the Host builds them and its script commands.</summary>
 public class HostTests
 {
-    static string NewPrefs() { return Path.Combine(Path.GetTempPath(), "host-" + Guid.NewGuid().ToString("N") + ".json"); }
+    internal static string NewPrefs() { return Path.Combine(Path.GetTempPath(), "host-" + Guid.NewGuid().ToString("N") + ".json"); }
 
     /// <summary>A start of the program in this process on the prefs file; returns what the script printed.</summary>
-    static string Start(string prefs, bool tutorialDone, params string[] script)
+    internal static string Start(string prefs, bool tutorialDone, params string[] script)
     {
         Engine.PrefsPath = prefs;
         Engine.Reset();
@@ -23,7 +23,7 @@ public class HostTests
     }
 
     /// <summary>The text shown at the path ending with suffix, in the last screen printed.</summary>
-    static string Read(string shown, string suffix)
+    internal static string Read(string shown, string suffix)
     {
         string screen = shown.Substring(shown.LastIndexOf("scene: "));
         string line = screen.Split('\n').FirstOrDefault(l => l.Contains(suffix + ": "));

@@ -25,7 +25,7 @@ public class ServicesTests : IDisposable
 	}
 
 	// Runs frames, giving the server time, until done (at most 5 s).
-	static void RunUntil(Func<bool> done)
+	internal static void RunUntil(Func<bool> done)
 	{
 		for (int i = 0; i < 500 && !done(); i++)
 		{

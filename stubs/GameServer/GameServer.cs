@@ -100,6 +100,8 @@ public class GameServer
 		}
 		byte[] bytes = Encoding.UTF8.GetBytes(reply);
 		context.Response.ContentType = "application/json";
+		// No connection outlives its reply, so that a client never meets one of a server stopped since (tests restart it)
+		context.Response.KeepAlive = false;
 		context.Response.OutputStream.Write(bytes, 0, bytes.Length);
 		context.Response.Close();
 	}

@@ -177,14 +177,17 @@ public class MenuJobsTests : IDisposable
         GameServer.User zed = Other("Zed");
         string ghost = Ghost(4242);
         Score(zed, GameMode.Easy, 2500, 4242, ghost: OFCIO.ZipRecording(ghost));
-        Score(zed, GameMode.Nightmare, 3000, 5151, ghost: OFCIO.ZipRecording(Ghost(5151)));
+        string viewed = Ghost(5151);
+        Score(zed, GameMode.Nightmare, 3000, 5151, ghost: OFCIO.ZipRecording(viewed));
 
         Run("click Start", "wait 1", "click Highscores");
         Board(1);
-        Run("click EntryChallenge", "wait 4", "click LoadingDone", "wait 1");
+        // the player waits on the loading screen until the row's ghost has come
+        Run("click EntryChallenge");
+        ServicesTests.RunUntil(() => GhostPlayer.TempRecording == ghost);
+        Run("wait 4", "click LoadingDone", "wait 1");
         Assert.Equal("MainScene", Application.loadedLevelName);
         Assert.Equal(4242, Game.Seed);
-        ServicesTests.RunUntil(() => GhostPlayer.TempRecording == ghost);
         Assert.True(GhostPlayer.MainGhost.gameObject.activeInHierarchy);
         Tracked("pcbravafen.1021.highscoreChallenges:1|c");
 
@@ -192,7 +195,9 @@ public class MenuJobsTests : IDisposable
         Run("click Menu", "wait 3", "click Next", "wait 0.6", "click Next", "wait 0.6", "click Next", "wait 0.6", "click Next", "wait 0.6", "click Next", "wait 0.6");
         Board(1);
         Assert.StartsWith("no button", Run("click EntryChallenge"));
-        string shown = Run("click EntryView", "wait 4", "click LoadingDone", "wait 1", "click BuyMode", "wait 0.5", "show");
+        Run("click EntryView");
+        ServicesTests.RunUntil(() => GhostPlayer.TempRecording == viewed);
+        string shown = Run("wait 4", "click LoadingDone", "wait 1", "click BuyMode", "wait 0.5", "show");
         Assert.Equal(5151, Game.Seed);
         Assert.True(GhostPlayer.ViewMode);
         Assert.Same(GhostPlayer.MainGhost, Game.player);

@@ -12,7 +12,12 @@ public class Spline : MonoBehaviour
 	public Vector3 GetPositionOnSpline(float param)
 	{
 		List<Vector3> points = Sample();
-		float left = Mathf.Repeat(param, 1f) * LengthOf(points);
+		return PositionOn(points, LengthOf(points), param);
+	}
+
+	static Vector3 PositionOn(List<Vector3> points, float length, float param)
+	{
+		float left = Mathf.Repeat(param, 1f) * length;
 		for (int i = 1; i < points.Count; i++)
 		{
 			float d = (points[i] - points[i - 1]).magnitude;
@@ -27,8 +32,9 @@ public class Spline : MonoBehaviour
 	public Vector3 GetNormalToSpline(float param)
 	{
 		float delta = 1f / (Steps * transform.childCount * 4);
-		Vector3 tangent = GetPositionOnSpline(param + delta) - GetPositionOnSpline(param - delta);
 		List<Vector3> points = Sample();
+		float length = LengthOf(points);
+		Vector3 tangent = PositionOn(points, length, param + delta) - PositionOn(points, length, param - delta);
 		float area = 0f;
 		for (int i = 1; i < points.Count; i++)
 			area += points[i - 1].x * points[i].y - points[i].x * points[i - 1].y;
@@ -39,13 +45,15 @@ public class Spline : MonoBehaviour
 	// Scans [start, end] by step for the nearest point, then halves the step around it for the given iterations.
 	public float GetClosestPointParam(Vector3 point, int iterations, float start, float end, float step)
 	{
+		List<Vector3> points = Sample();
+		float length = LengthOf(points);
 		float best = start;
 		float bestDistance = float.MaxValue;
 		for (int i = 0; i <= iterations; i++)
 		{
 			for (float p = start; p <= end; p += step)
 			{
-				float d = (GetPositionOnSpline(p) - point).sqrMagnitude;
+				float d = (PositionOn(points, length, p) - point).sqrMagnitude;
 				if (d < bestDistance)
 				{
 					bestDistance = d;

@@ -57,7 +57,7 @@ public class SpawnPool : MonoBehaviour, IEnumerable
 		inst.rotation = rot;
 		inst.gameObject.SetActive(true);
 		spawned.Add(inst);
-		Send(inst, "OnSpawned");
+		inst.gameObject.BroadcastMessage("OnSpawned");
 		return inst;
 	}
 
@@ -65,7 +65,7 @@ public class SpawnPool : MonoBehaviour, IEnumerable
 	{
 		if (!spawned.Remove(instance) || instance == null)
 			return;
-		Send(instance, "OnDespawned");
+		instance.gameObject.BroadcastMessage("OnDespawned");
 		instance.gameObject.SetActive(false);
 		instance.parent = transform;
 	}
@@ -84,12 +84,5 @@ public class SpawnPool : MonoBehaviour, IEnumerable
 	public IEnumerator GetEnumerator()
 	{
 		return prefabs.GetEnumerator();
-	}
-
-	// The message goes to the instance and each of its children, as the pooled scripts may sit on either.
-	static void Send(Transform instance, string message)
-	{
-		foreach (Transform t in instance.GetComponentsInChildren<Transform>(true))
-			t.SendMessage(message);
 	}
 }

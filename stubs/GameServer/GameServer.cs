@@ -42,10 +42,7 @@ public class GameServer
 	TcpListener tracking;
 
 	// The game's AppSettings: the HTTP port is the endPoint's, the tracking port is trackingPort.
-	public static JObject Settings
-	{
-		get { return JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "AppSettings.json"))); }
-	}
+	public static readonly JObject Settings = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "AppSettings.json")));
 
 	public static int Port
 	{

@@ -84,7 +84,6 @@ namespace UnityEngine
         public static void SetString(string key, string value) { Prefs[key] = value; }
         public static bool HasKey(string key) { return Prefs.ContainsKey(key); }
         public static void DeleteKey(string key) { Prefs.Remove(key); }
-        public static void DeleteAll() { Prefs.Clear(); }
         // The file holds one object per value type: {"int":{...},"float":{...},"string":{...}}
         public static void Save()
         {
@@ -117,11 +116,13 @@ namespace UnityEngine
         {
             GameObject prefab;
             if (Engine.prefabs.TryGetValue(path, out prefab)) return systemTypeInstance.IsInstanceOfType(prefab) ? prefab : null;
+            string asked = systemTypeInstance.Name + ":" + path;
+            Object found;
+            if (loaded.TryGetValue(asked, out found)) return found;
             string name = path.Substring(path.LastIndexOf('/') + 1), dir = Path.Combine(AppContext.BaseDirectory, "Resources", Path.GetDirectoryName(path));
             string file = Directory.Exists(dir) ? Directory.GetFiles(dir, name + ".*").FirstOrDefault() : null;
             Type t = systemTypeInstance != typeof(Object) ? systemTypeInstance : file != null ? typeof(TextAsset) : typeof(Texture2D);
-            Object found;
-            if (loaded.TryGetValue(t.Name + ":" + path, out found)) return found;
+            if (loaded.TryGetValue(t.Name + ":" + path, out found)) return loaded[asked] = found;
             if (t == typeof(TextAsset) && file != null) found = new TextAsset { text = File.ReadAllText(file) };
             else if (t == typeof(Mesh)) found = new Mesh { vertices = new[] { new Vector3(-0.5f, -0.5f, 0f), new Vector3(0.5f, -0.5f, 0f), new Vector3(0.5f, 0.5f, 0f), new Vector3(-0.5f, 0.5f, 0f) } };
             else if (t == typeof(Material)) found = new Material();
@@ -130,7 +131,7 @@ namespace UnityEngine
             else if (t == typeof(Sprite)) found = new Sprite();
             else return null;
             found.name = name;
-            return loaded[t.Name + ":" + path] = found;
+            return loaded[asked] = loaded[t.Name + ":" + path] = found;
         }
     }
 

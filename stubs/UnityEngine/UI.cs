@@ -23,7 +23,6 @@ namespace UnityEngine.Events
     {
         [NonSerialized] UnityAction calls;
         public void AddListener(UnityAction call) { calls += call; }
-        public void RemoveListener(UnityAction call) { calls -= call; }
         public void Invoke() { if (calls != null) calls(); }
     }
 
@@ -31,7 +30,6 @@ namespace UnityEngine.Events
     {
         [NonSerialized] UnityAction<T0> calls;
         public void AddListener(UnityAction<T0> call) { calls += call; }
-        public void RemoveListener(UnityAction<T0> call) { calls -= call; }
         public void Invoke(T0 arg0) { if (calls != null) calls(arg0); }
     }
 }

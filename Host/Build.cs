@@ -19,15 +19,14 @@ public class Wire : MonoBehaviour
     void Awake()
     {
         // Runtime listeners are not part of an object's data: a clone starts with none but its wires
-        bool first = GetComponents<Wire>()[0] == this;
         Button b = GetComponent<Button>();
         Toggle t = GetComponent<Toggle>();
         Slider s = GetComponent<Slider>();
         InputField f = GetComponent<InputField>();
-        if (b) { if (first) b.onClick = new Button.ButtonClickedEvent(); b.onClick.AddListener(() => Call(null)); }
-        if (t) { if (first) t.onValueChanged = new Toggle.ToggleEvent(); t.onValueChanged.AddListener(v => Call(v)); }
-        if (s) { if (first) s.onValueChanged = new Slider.SliderEvent(); s.onValueChanged.AddListener(v => Call(v)); }
-        if (f) { if (first) f.onEndEdit = new InputField.SubmitEvent(); f.onEndEdit.AddListener(v => Call(v)); }
+        if (b) b.onClick.AddListener(() => Call(null));
+        if (t) t.onValueChanged.AddListener(v => Call(v));
+        if (s) s.onValueChanged.AddListener(v => Call(v));
+        if (f) f.onEndEdit.AddListener(v => Call(v));
     }
 
     void Call(object value)

@@ -69,8 +69,9 @@ public class Spawner : MonoBehaviour
 
 	void SpawnNode(Square sqr, AbstractNode planned)
 	{
+		// The square's unique node, if it has one, takes the place of its first planned node.
 		Transform prefab = null;
-		if (!sqr.HasSpawnedUniqueNode)
+		if (sqr.CurSpawnIndex == 0)
 		{
 			prefab = UniquePrefab(sqr);
 			sqr.HasSpawnedUniqueNode = prefab != null;
@@ -140,9 +141,10 @@ public class Spawner : MonoBehaviour
 		if (distance == 0)
 			return;
 
+		bool enemies = distance >= GameSettings.LaserEnemyStartDistance;
 		for (int i = 0; i < sqr.SpawnedNodes.Count; i++)
 		{
-			if (distance >= GameSettings.LaserEnemyStartDistance && BRAVAFENRandom.RandomFloatRange(0f, 1f, sqr.Rand) < GameSettings.LaserEnemyBaseOccurance)
+			if (enemies && BRAVAFENRandom.RandomFloatRange(0f, 1f, sqr.Rand) < GameSettings.LaserEnemyBaseOccurance)
 			{
 				Game.eventHandler.EnemySpawnCheck(RandomPointIn(sqr), new System.Random(sqr.Rand.Next()), sqr);
 				sqr.EnemiesInSquare++;

@@ -39,6 +39,7 @@ public class MenuJobsTests : IDisposable
         FriendsWrapper.BRAVAFENFriendInitiated = false;
         GhostPlayer.ViewMode = false;
         BeatFriendPopup.IsOpen = false;
+        IAP.androidPurchasedItems.Clear();
     }
 
     static string Run(params string[] script) { return string.Join("\n", script.Select(Program.Run)); }

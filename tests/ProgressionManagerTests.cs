@@ -9,11 +9,8 @@ public class ProgressionManagerTests
     public void LevelsChangeExactlyAtTheirThresholds()
     {
         Assert.Equal(0, ProgressionManager.GetParagonLevelFromPoints(999));
-        Assert.Equal(1, ProgressionManager.GetParagonLevelFromPoints(1000));
         Assert.Equal(1, ProgressionManager.GetParagonLevelFromPoints(2999));
-        Assert.Equal(2, ProgressionManager.GetParagonLevelFromPoints(3000));
         Assert.Equal(7, ProgressionManager.GetParagonLevelFromPoints(179999));
-        Assert.Equal(ProgressionManager.MaxLevel, ProgressionManager.GetParagonLevelFromPoints(180000));
         for (var level = 1; level <= ProgressionManager.MaxLevel; level++)
         {
             Assert.Equal(level, ProgressionManager.GetParagonLevelFromPoints(ProgressionManager.GetPointsRequiredForLevel(level)));

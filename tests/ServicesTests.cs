@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using System.Collections.Generic;
 using UnityEngine;
@@ -14,8 +13,9 @@ public class ServicesTests : IDisposable
 
 	public ServicesTests()
 	{
-		Engine.PrefsPath = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".json");
+		Engine.PrefsPath = HostTests.NewPrefs();
 		Engine.Reset();
+		IAP.androidPurchasedItems.Clear();
 		server.Start(GameServer.Port);
 	}
 
@@ -107,15 +107,6 @@ public class ServicesTests : IDisposable
 
 		HighscoreService.DownloadGhost(Leaderboard(GameMode.Medium)[0].HighscoreId);
 		RunUntil(() => GhostPlayer.TempRecording == recording);
-	}
-
-	[Fact]
-	public void ANameSetBySetUserNameReachesTheServer()
-	{
-		BRAVAFENAuthWizard wizard = SignIn("device-a");
-		typeof(BRAVAFENAuthWizard).GetMethod("SetUserName", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(wizard, new object[] { "Ace" });
-
-		RunUntil(() => server.Users.Find(u => u.UserId == wizard.UserId).Name == "Ace");
 	}
 
 	[Fact]

@@ -11,16 +11,35 @@ public class HostTests
 {
     internal static string NewPrefs() { return Path.Combine(Path.GetTempPath(), "host-" + Guid.NewGuid().ToString("N") + ".json"); }
 
+    /// <summary>The game's statics as a new process has them, so that no test meets what another left.</summary>
+    internal static void FreshStatics()
+    {
+        MenuStateMachine.StartFromModeSelect = false;
+        Game.timer = Game.BonusTime = Game.gameSpeedLerp = Game.gameIntensityLerp = 0;
+        GhostPlayer.TempRecordingGameMode = GameMode.None;
+        GhostPlayer.ViewMode = false;
+        ModeSelectCube.ShowingHighscores = false;
+        GlobalHighscores.NextRefreshes.Clear();
+        GlobalHighscores.IsDaily = false;
+        GlobalHighscores.FacebookHighscores.Clear();
+        FriendsWrapper.BRAVAFENFriends.Clear();
+        FriendsWrapper.BRAVAFENFriendInitiated = false;
+        BeatFriendPopup.IsOpen = false;
+        IAP.androidPurchasedItems.Clear();
+    }
+
     /// <summary>A start of the program in this process on the prefs file; returns what the script printed.</summary>
     internal static string Start(string prefs, bool tutorialDone, params string[] script)
     {
         Engine.PrefsPath = prefs;
         Engine.Reset();
-        MenuStateMachine.StartFromModeSelect = false; // as a new process has it
+        FreshStatics();
         if (tutorialDone) PlayerPrefs.SetInt("tutorialDone", 1);
         Program.Start();
-        return string.Join("\n", script.Select(Program.Run));
+        return Run(script);
     }
+
+    internal static string Run(params string[] script) { return string.Join("\n", script.Select(Program.Run)); }
 
     /// <summary>The text shown at the path ending with suffix, in the last screen printed.</summary>
     internal static string Read(string shown, string suffix)
@@ -49,13 +68,13 @@ public class HostTests
         string shown = Start(NewPrefs(), true, "wait 2", "click Settings", "wait 0.5", "show");
         Assert.Equal("Settings", Read(shown, "Canvas/Settings/SettingsPanel/Title"));
         Assert.Null(Read(shown, "Canvas/Intro/Title"));
-        shown = Program.Run("click Back") + Program.Run("wait 0.5") + Program.Run("click Customize") + Program.Run("wait 0.5") + Program.Run("show");
+        shown = Run("click Back", "wait 0.5", "click Customize", "wait 0.5", "show");
         Assert.Equal("Standard", Read(shown, "Canvas/Apparel/SuitName"));
-        shown = Program.Run("click Back") + Program.Run("wait 0.5") + Program.Run("click Credits") + Program.Run("wait 0.5") + Program.Run("show");
+        shown = Run("click Back", "wait 0.5", "click Credits", "wait 0.5", "show");
         Assert.Equal("Made by a small team. Thank you for playing!", Read(shown, "Canvas/Credits/Text"));
-        shown = Program.Run("click Back") + Program.Run("wait 0.5") + Program.Run("click Start") + Program.Run("wait 0.5") + Program.Run("show");
+        shown = Run("click Back", "wait 0.5", "click Start", "wait 0.5", "show");
         Assert.Equal("Easy", Read(shown, "Face0/Title"));
-        shown = Program.Run("click Back") + Program.Run("wait 0.5") + Program.Run("show");
+        shown = Run("click Back", "wait 0.5", "show");
         Assert.Equal("Main menu", Read(shown, "Canvas/Intro/Title"));
     }
 

@@ -20,29 +20,12 @@ public class MenuJobsTests : IDisposable
     public MenuJobsTests()
     {
         server.Start(GameServer.Port);
-        Fresh();
     }
 
     public void Dispose()
     {
         server.Stop();
-        Fresh();
     }
-
-    /// <summary>What a new process has, before and after each test, so that no test meets what another left.</summary>
-    static void Fresh()
-    {
-        GlobalHighscores.NextRefreshes.Clear();
-        GlobalHighscores.IsDaily = false;
-        GlobalHighscores.FacebookHighscores.Clear();
-        FriendsWrapper.BRAVAFENFriends.Clear();
-        FriendsWrapper.BRAVAFENFriendInitiated = false;
-        GhostPlayer.ViewMode = false;
-        BeatFriendPopup.IsOpen = false;
-        IAP.androidPurchasedItems.Clear();
-    }
-
-    static string Run(params string[] script) { return string.Join("\n", script.Select(Program.Run)); }
 
     /// <summary>A later start (tutorial done) on fresh prefs that also hold these ints, until signed in or offline.</summary>
     static void Begin(params object[] prefs)

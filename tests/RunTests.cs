@@ -10,16 +10,11 @@ public class RunTests
 {
     static readonly string[] Jump = { "wait 2.5", "press X", "wait 0.5", "release X", "wait 3.5" };
 
-    static string Run(params string[] script) { return string.Join("\n", script.Select(Program.Run)); }
-
-    /// <summary>A start on these prefs, the game's statics as a new process has them.</summary>
+    /// <summary>A start on these prefs, with the default keys.</summary>
     static void Fresh(string prefs, bool tutorialDone)
     {
         Start(prefs, tutorialDone);
         LocalHighscores.Init();
-        Game.timer = Game.BonusTime = Game.gameSpeedLerp = Game.gameIntensityLerp = 0;
-        GhostPlayer.TempRecordingGameMode = GameMode.None;
-        ModeSelectCube.ShowingHighscores = false;
         InputManager.JumpKey = KeyCode.X;
         InputManager.FlipKey = KeyCode.Z;
     }

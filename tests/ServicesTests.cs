@@ -15,7 +15,7 @@ public class ServicesTests : IDisposable
 	{
 		Engine.PrefsPath = HostTests.NewPrefs();
 		Engine.Reset();
-		IAP.androidPurchasedItems.Clear();
+		HostTests.FreshStatics();
 		server.Start(GameServer.Port);
 	}
 

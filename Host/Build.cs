@@ -105,18 +105,12 @@ static class B
 
     public static Text Label(Component c) { return c.transform.GetChild(0).GetComponent<Text>(); }
 
-    public static Toggle Tog(Transform parent, string name, Object target, string method)
+    /// <summary>A toggle, slider or input field whose new value goes to target.method(value).</summary>
+    public static T Control<T>(Transform parent, string name, Object target, string method) where T : Component
     {
-        Toggle t = Add<Toggle>(name, parent);
-        On(t, target, method, null, true);
-        return t;
-    }
-
-    public static Slider Sld(Transform parent, string name, Object target, string method)
-    {
-        Slider s = Add<Slider>(name, parent);
-        On(s, target, method, null, true);
-        return s;
+        T c = Add<T>(name, parent);
+        On(c, target, method, null, true);
+        return c;
     }
 
     public static AnimationCurve Linear() { return new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1)); }

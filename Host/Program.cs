@@ -94,18 +94,27 @@ public static class Program
     static float Number(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
     static KeyCode Key(string s) { return (KeyCode)Enum.Parse(typeof(KeyCode), s, true); }
 
-    /// <summary>The active, interactable control of that name.</summary>
+    /// <summary>The active, interactable control of that name that the game keeps on the screen.</summary>
     static T Find<T>(string name) where T : Selectable
     {
-        return Object.FindObjectsOfType<T>().FirstOrDefault(c => c.name == name && c.enabled && c.interactable && c.gameObject.activeInHierarchy);
+        return Object.FindObjectsOfType<T>().FirstOrDefault(c => c.name == name && c.enabled && c.interactable && Shown(c));
     }
 
-    /// <summary>The loaded scene, then what a player reads: every active Text, with its object's path.</summary>
+    /// <summary>Active, and not moved off the screen: from wherever it is anchored, its offset (its own and its
+    /// parents') stays within the screen's width and height.</summary>
+    static bool Shown(Component c)
+    {
+        Vector2 p = Vector2.zero;
+        for (Transform t = c.transform; t != null; t = t.parent) if (t is RectTransform) p += ((RectTransform)t).anchoredPosition;
+        return c.gameObject.activeInHierarchy && Mathf.Abs(p.x) <= Screen.width && Mathf.Abs(p.y) <= Screen.height;
+    }
+
+    /// <summary>The loaded scene, then what a player reads: every Text shown, with its object's path.</summary>
     public static string Show()
     {
         StringBuilder s = new StringBuilder("scene: " + Application.loadedLevelName);
         foreach (Text t in Object.FindObjectsOfType<Text>())
-            if (t.enabled && t.gameObject.activeInHierarchy && !string.IsNullOrEmpty(t.text))
+            if (t.enabled && Shown(t) && !string.IsNullOrEmpty(t.text))
                 s.Append("\n" + Path(t.transform) + ": " + t.text);
         return s.ToString();
     }

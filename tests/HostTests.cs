@@ -91,7 +91,14 @@ public class HostTests
             string shown = Program.Run("show"), face = "Face" + i % 4;
             Assert.Equal((string)texts["name_" + modes[i]], Read(shown, face + "/Title"));
             Assert.Equal((string)texts["d_" + modes[i]], Read(shown, face + "/Description"));
-            if (modes[i] == "stress") Assert.Equal("Unlocks at level: 5", Read(shown, "ModeSelect/UnlocksAt"));
+            if (modes[i] == "stress")
+            {
+                Assert.Equal("Unlocks at level: 5", Read(shown, "ModeSelect/UnlocksAt"));
+                Assert.DoesNotContain("ModeSelect/Play/Label", shown);
+                Assert.Equal("no button Watch", Program.Run("click Watch"));
+                Program.Run("wait 0.5");
+                Assert.Equal("MainMenu", Application.loadedLevelName);
+            }
             else Assert.Equal(free.Contains(modes[i]) ? "Play" : "Watch", Read(shown, "ModeSelect/Play/Label"));
             Program.Run("click Next");
             Program.Run("wait 0.6");

@@ -100,13 +100,13 @@ public static class Program
         return Object.FindObjectsOfType<T>().FirstOrDefault(c => c.name == name && c.enabled && c.interactable && Shown(c));
     }
 
-    /// <summary>Active, and not moved off the screen: from wherever it is anchored, its offset (its own and its
-    /// parents') stays within the screen's width and height.</summary>
+    /// <summary>Not moved off the screen: from wherever it is anchored, its offset (its own and its parents') stays
+    /// within the screen's width and height. FindObjectsOfType already leaves out the inactive.</summary>
     static bool Shown(Component c)
     {
         Vector2 p = Vector2.zero;
         for (Transform t = c.transform; t != null; t = t.parent) if (t is RectTransform) p += ((RectTransform)t).anchoredPosition;
-        return c.gameObject.activeInHierarchy && Mathf.Abs(p.x) <= Screen.width && Mathf.Abs(p.y) <= Screen.height;
+        return Mathf.Abs(p.x) <= Screen.width && Mathf.Abs(p.y) <= Screen.height;
     }
 
     /// <summary>The loaded scene, then what a player reads: every Text shown, with its object's path.</summary>

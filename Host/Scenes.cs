@@ -118,8 +118,6 @@ static class Scenes
         cube.UnlocksAtLevelText = Txt(sel, "UnlocksAt").gameObject;
         Button play = Btn(sel, "Play", null, cube, "StartGame", -1000);
         play.gameObject.AddComponent<OnButton>().Key = KeyCode.Return;
-        // SetPurchaseInfo disables Play's own button for a mode not owned; the click then falls through to this one
-        Btn(play.transform, "Watch", null, cube, "StartGame", -1000);
         cube.PlayButton = play.gameObject;
         cube.PurchaseButton = Btn(sel, "Buy", "buy", cube, "OnBtnPurchase").gameObject;
         cube.WatchDemoPrompt = Off(Txt(sel, "DemoPrompt", "demo_prompt").gameObject);

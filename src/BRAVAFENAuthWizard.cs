@@ -143,6 +143,12 @@ public class BRAVAFENAuthWizard : MonoBehaviour {
 
 	void UserInfoDownloaded(Request req)
 	{
+		// Without user info the name falls back as offline, while the token stays valid.
+		if (req.response == null)
+		{
+			ForceStartWithoutAuthentication();
+			return;
+		}
 		Debug.Log(req.response.Text);
 
 		var userData = JObject.Parse(req.response.Text);

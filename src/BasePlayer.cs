@@ -81,7 +81,7 @@ public class BasePlayer : MonoBehaviour
 	private float targetFallBlend;
 	private float curFallBlend;
 	private float lastStopJump;
-	private static float baseSpeed = 92f;
+	private float baseSpeed = 92f;
 
 	public virtual void Start()
 	{
@@ -102,12 +102,12 @@ public class BasePlayer : MonoBehaviour
 		prevRocketUp = this.RocketTransform.up;
 		curFallBlend = 0f;
 		targetFallBlend = 1f;
+		// Each player has its own base speed, set anew each time Start runs (a ghost's Start runs
+		// again for a newly loaded file), so the perk gives 92 * 1.15 ≈ 105.8 for that player only.
+		this.baseSpeed = 92f;
 		if (this.CurrentPerk == ParagonPerk.RunSpeed)
 		{
-			// baseSpeed is static, so this multiplier is shared by every player and compounds each
-			// time Start runs with this perk. Two players with the perk give 92 * 1.15 * 1.15 ≈
-			// 121.7.
-			BasePlayer.baseSpeed *= 1.15f;
+			this.baseSpeed *= 1.15f;
 		}
 	}
 
@@ -559,9 +559,10 @@ public class BasePlayer : MonoBehaviour
 	{
 		Vector2 toBehind = (behind - pos).normalized;
 		Vector2 toForward = (forward - pos).normalized;
-		Vector2 upVector = (toBehind + toForward).normalized;
-		// The bisector can point into the surface on either side of a bend. It is flipped to agree
-		// with the current up.
+		// At right angles to toForward - toBehind: the bisector's direction at a bend, and still the
+		// normal where the two samples lie on a straight line and the bisector would be zero.
+		Vector2 upVector = new Vector2(toBehind.y - toForward.y, toForward.x - toBehind.x).normalized;
+		// The normal can point into the surface. It is flipped to agree with the current up.
 		if (Vector2.Dot(up, upVector) < 0f)
 		{
 			upVector = -upVector;
@@ -712,23 +713,23 @@ public class BasePlayer : MonoBehaviour
 		{
 			// Speed is per physics step, and the sign follows the facing. For example, 1 * 92 * 1
 			// * 0.02 = 1.84 units per step.
-			return -Game.gameSpeed * BasePlayer.baseSpeed * this.speedAcceleration * Time.fixedDeltaTime;
+			return -Game.gameSpeed * this.baseSpeed * this.speedAcceleration * Time.fixedDeltaTime;
 		}
-		return Game.gameSpeed * BasePlayer.baseSpeed * this.speedAcceleration * Time.fixedDeltaTime;
+		return Game.gameSpeed * this.baseSpeed * this.speedAcceleration * Time.fixedDeltaTime;
 	}
 
 	public float GetAbsoluteSpeed()
 	{
 		if (this.flipped)
 		{
-			return -Game.gameSpeed * BasePlayer.baseSpeed * Time.fixedDeltaTime;
+			return -Game.gameSpeed * this.baseSpeed * Time.fixedDeltaTime;
 		}
-		return Game.gameSpeed * BasePlayer.baseSpeed * Time.fixedDeltaTime;
+		return Game.gameSpeed * this.baseSpeed * Time.fixedDeltaTime;
 	}
 
 	protected float GetAbsoluteSpeedPerSeconds()
 	{
-		return Game.gameSpeed * BasePlayer.baseSpeed;
+		return Game.gameSpeed * this.baseSpeed;
 	}
 
 	public Vector3 GetContactPoint(ContactPoint[] points)

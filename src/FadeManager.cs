@@ -17,6 +17,7 @@ public class FadeManager : MonoBehaviour {
     public bool WaitingForButton;
     public GameObject LoadingIcon;
     private bool isGlowing;
+    private int fadeOutsWaiting;
 
     void Start() {
         DontDestroyOnLoad(gameObject);
@@ -91,8 +92,11 @@ public class FadeManager : MonoBehaviour {
 
         fadePlane.color = Color.clear;
         IsFading = false;
-        // Deactivating after fade-in also stops this object's Update.
-        gameObject.SetActive(false);
+        // Deactivating after fade-in also stops this object's Update and coroutines, so it stays
+        // active while a fade-out waits for this fade to end.
+        if (fadeOutsWaiting == 0) {
+            gameObject.SetActive(false);
+        }
     }
 
     public IEnumerator DoFadeOut(float time, bool tipText = false) {
@@ -115,9 +119,11 @@ public class FadeManager : MonoBehaviour {
         }
 
         TipText.color = Color.clear;
+        fadeOutsWaiting++;
         while (IsFading) {
             yield return null;
         }
+        fadeOutsWaiting--;
 
         IsFading = true;
 

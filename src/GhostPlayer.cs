@@ -26,7 +26,7 @@ public class GhostPlayer : BasePlayer {
 	{
 		MainGhost = this;
 		string recording;
-		if (TempRecordingGameMode == GameSettings.CurrentMode && TempRecording != string.Empty)
+		if (TempRecordingGameMode == GameSettings.CurrentMode && !string.IsNullOrEmpty(TempRecording))
 		{
 			recording = TempRecording;
 			var jobj = JObject.Parse(recording);
@@ -50,7 +50,8 @@ public class GhostPlayer : BasePlayer {
 		// land on the wrong nodes.
 		if (obj.Value<int>("seed") != Game.Seed)
 		{
-			Destroy(gameObject);
+			// Kept, only switched off, so that a ghost file loaded later can still start it.
+			gameObject.SetActive(false);
 			return;
 		}
 		if (obj["perk"] != null)
@@ -118,14 +119,15 @@ public class GhostPlayer : BasePlayer {
 	}
 
 	/// <summary>
-	/// Start is run again on the existing ghost so the newly loaded file takes effect without
-	/// respawning it.
+	/// Start is run again on the existing ghost, switched on again if Start had switched it off, so
+	/// the newly loaded file takes effect without respawning it.
 	/// </summary>
 	public static void OnGhostFileLoaded(string ghostFile, bool compressed = true)
 	{
 		if(compressed) ghostFile = OFCIO.Uncompress(ghostFile);
 		TempRecording = ghostFile;
 		if(MainGhost != null) {
+			MainGhost.gameObject.SetActive(true);
 			MainGhost.Start();
             MainGhost.SetStartRecordingIndex();
 		}

@@ -24,8 +24,8 @@ public class HighscorePanel : MonoBehaviour
     private bool facebook;
 
     /// <summary>
-    /// Subscribed in Awake and removed in OnDestroy so the static event never calls into a
-    /// destroyed panel.
+    /// Subscribed in Awake and removed in OnDestroy, with any wait for the friends list, so the
+    /// static events never call into a destroyed panel.
     /// </summary>
     public void Awake()
     {
@@ -35,6 +35,7 @@ public class HighscorePanel : MonoBehaviour
     public void OnDestroy()
     {
         GlobalHighscores.OnNewFriendHighscoreDownloaded -= OnFacebookFriendLoaded;
+        FriendsWrapper.OnBRAVAFENFriendsLoaded -= OnBRAVAFENFriendsLoaded;
     }
 
     /// <summary>
@@ -84,6 +85,8 @@ public class HighscorePanel : MonoBehaviour
 
         selectedMode = mode;
         LoadingIcon.SetActive(true);
+        // A wait for the friends list from an earlier Init is dropped, so it cannot load into this one.
+        FriendsWrapper.OnBRAVAFENFriendsLoaded -= OnBRAVAFENFriendsLoaded;
 
         if (isFacebook)
         {

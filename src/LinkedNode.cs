@@ -99,8 +99,7 @@ public class LinkedNode : MonoBehaviour
 		sqr.SpawnedLinks = true;
 
 		// After this square spawns its links, any square in the 3x3 block (including itself) whose
-		// links are spawned but whose square link is not yet made triggers a square link from this
-		// square.
+		// links are spawned but whose square link is not yet made gets its square link made.
 		for(int x=-1; x<2; x++)
 		{
 			for(int y=-1; y<2; y++)
@@ -110,7 +109,7 @@ public class LinkedNode : MonoBehaviour
 				{
 					if(s.SpawnedLinks && !s.SpawnedSquareLink)
 					{
-						InitSquareLink(sqr, rand);
+						InitSquareLink(s, rand);
 					}
 				}
 			}

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class LocalHighscores
@@ -72,11 +73,14 @@ public class LocalHighscores
     {
         var newHighscore = NewHighscoreType.NoHighscore;
 
-        if ((int)mode > -1 && DailyHighscores[mode] < score || DateTime.Parse(PlayerPrefs.GetString(mode + "_dailyRecordTIme", "10/22/1989 7:25:46 PM")) < DateTime.Now.AddDays(-1))
+        // The time is kept in the invariant culture; one that does not parse (saved under another
+        // culture) counts as a day old.
+        DateTime recordTime;
+        if ((int)mode > -1 && DailyHighscores[mode] < score || !DateTime.TryParse(PlayerPrefs.GetString(mode + "_dailyRecordTIme", "10/22/1989 7:25:46 PM"), CultureInfo.InvariantCulture, DateTimeStyles.None, out recordTime) || recordTime < DateTime.Now.AddDays(-1))
         {
             DailyHighscores[mode] = score;
             PlayerPrefs.SetInt(mode + "_survivalTime_daily", (int)(score * 100));
-            PlayerPrefs.SetString(mode + "_dailyRecordTIme", DateTime.Now.ToString());
+            PlayerPrefs.SetString(mode + "_dailyRecordTIme", DateTime.Now.ToString(CultureInfo.InvariantCulture));
             newHighscore = NewHighscoreType.DailyHighscore;
         }
         if ((int)mode > -1 && HighScores[mode] < score && LegacyHighscores[mode] < score)

@@ -194,7 +194,7 @@ public class ModeSelectCube : MonoBehaviour {
             GhostPlayer.ViewMode = true;
             Text buttonText = PlayButton.GetComponentInChildren<Text>();
             RectTransform rt = PlayButton.GetComponent<RectTransform>();
-			PlayButton.GetComponentInChildren<Button>().enabled = false;
+			PlayButton.GetComponentInChildren<Button>().enabled = true;
             rt.anchoredPosition = new Vector2(83, rt.anchoredPosition.y);
             buttonText.text = LocalizationManager.GetString("view");
             PurchaseButton.SetActive(true);

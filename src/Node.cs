@@ -59,9 +59,11 @@ public class Node : MonoBehaviour, System.IComparable<Node>
     void OnEnable()
     {
         Despawned = false;
-        // The collider is reset on each reuse from the pool, together with the linked flag.
+        // The collider is reset on each reuse from the pool, together with the linked and
+        // exploding flags.
         collider2D.enabled = false;
         isLinked = false;
+        destroying = false;
 
         if (!Renderer)
             Renderer = this.renderer;

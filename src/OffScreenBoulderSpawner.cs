@@ -82,8 +82,7 @@ public class OffScreenBoulderSpawner : MonoBehaviour
 
         if (obj)
         {
-            // The direction is measured from the spawner's own position, not from the spawn spot.
-            obj.rigidbody2D.AddForce(-((Vector2)transform.position - ((Vector2)Game.player.transform.position + Vector2.up * 5f + towardsPlayer * BRAVAFENRandom.RandomFloatRange(3f, 10f, random) )).normalized * force, ForceMode2D.Impulse);  // push towards down, exclude weight
+            obj.rigidbody2D.AddForce(-(spot - ((Vector2)Game.player.transform.position + Vector2.up * 5f + towardsPlayer * BRAVAFENRandom.RandomFloatRange(3f, 10f, random) )).normalized * force, ForceMode2D.Impulse);  // push towards down, exclude weight
         }
     }
 }

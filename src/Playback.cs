@@ -28,11 +28,11 @@ public class Playback : MonoBehaviour
 
     /// <summary>
     /// Consumes events from the front of the list. When the list is empty, the last event stays in
-    /// nextEvent.
+    /// nextEvent and the countdown stops, so that it is not run again.
     /// </summary>
     void GetNextEvent()
     {
-        if (recording.RecordedEvents.Count < 1) return;
+        if (recording.RecordedEvents.Count < 1) { nextEventTimestepCountdown = int.MaxValue; return; }
         nextEvent = recording.RecordedEvents[0];
         nextEventTimestepCountdown = nextEvent.TimeSteps;
         recording.RecordedEvents.RemoveAt(0);
@@ -111,12 +111,12 @@ public class Playback : MonoBehaviour
 	}
 
     /// <summary>
-    /// Subtracts event gaps until the remaining steps fall inside the next gap. If events run out,
-    /// nextEvent stops changing and the loop may never end.
+    /// Subtracts event gaps until the remaining steps fall inside the next gap. The last event is
+    /// never skipped: seeking past the end runs it at the next step.
     /// </summary>
     public void SetTimestep(int timesteps) {
         while(true){
-            if (timesteps >= nextEvent.TimeSteps){
+            if (timesteps >= nextEvent.TimeSteps && recording.RecordedEvents.Count > 0){
                 timesteps -= nextEvent.TimeSteps;
                 GetNextEvent();
             }else{

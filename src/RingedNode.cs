@@ -88,7 +88,8 @@ public class RingedNode : MonoBehaviour {
         }
 
         // Audio
-        Vector3 audioPos = (Vector2)transform.position + Random.insideUnitCircle.normalized * offset;
+        // A random point on the ring, at the radius the objects circle at.
+        Vector3 audioPos = (Vector2)transform.position + Random.insideUnitCircle.normalized * nodeSize * 1.2f;
         // Lerps from localPosition, which matches world position only while the source has no
         // parent.
         audioSource.transform.position = Vector3.Lerp(

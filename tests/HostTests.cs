@@ -95,7 +95,7 @@ public class HostTests
             {
                 Assert.Equal("Unlocks at level: 5", Read(shown, "ModeSelect/UnlocksAt"));
                 Assert.DoesNotContain("ModeSelect/Play/Label", shown);
-                Assert.Equal("no button Watch", Program.Run("click Watch"));
+                Assert.Equal("no button Play", Program.Run("click Play"));
                 Program.Run("wait 0.5");
                 Assert.Equal("MainMenu", Application.loadedLevelName);
             }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -33,6 +34,24 @@ public class LocalHighscoresTests
         Assert.Equal(NewHighscoreType.DailyHighscore, LocalHighscores.Set(GameMode.Medium, 20));
         Assert.Equal(NewHighscoreType.NoHighscore, LocalHighscores.Set(GameMode.Medium, 15));
         Assert.Equal(50, LocalHighscores.Get(GameMode.Medium));
+    }
+
+    [Fact]
+    public void ARecordTimeSavedUnderOneCultureIsReadUnderAnother()
+    {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        try
+        {
+            CultureInfo.CurrentCulture = new CultureInfo("en-US");
+            LocalHighscores.Init();
+            LocalHighscores.Set(GameMode.Zen, 10);
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            Assert.Equal(NewHighscoreType.NoHighscore, LocalHighscores.Set(GameMode.Zen, 5));
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 
     [Fact]

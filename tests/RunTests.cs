@@ -1,9 +1,11 @@
 using System.Globalization;
 using System.Linq;
+using System.Threading;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 using static HostTests;
+using Object = UnityEngine.Object;
 
 /// <summary>Runs in MainScene as a player plays them through the Host's scenes: the world, landing, death, ghosts, demos, the tutorial.</summary>
 public class RunTests
@@ -60,6 +62,99 @@ public class RunTests
     }
 
     [Fact]
+    public void PlayPressedWhileTheMenuStillFadesInLoadsTheRun()
+    {
+        Fresh(NewPrefs(), true);
+        Assert.NotNull(Read(Run("wait 0.1", "click Start", "wait 0.2", "click Play", "wait 3", "show"), "FadeManager(Clone)/LoadingDone/Label"));
+        Run("click LoadingDone", "wait 1");
+        Assert.Equal("MainScene", Application.loadedLevelName);
+    }
+
+    [Fact]
+    public void OnAStraightStretchOfASplineTheUpIsItsNormal()
+    {
+        Vector3 up = new GameObject().AddComponent<GhostPlayer>().GetUpVectorFromPoints(Vector2.up, new Vector2(5, 0), new Vector2(0, 0), new Vector2(10, 0));
+        Assert.Equal(0, up.x, 3);
+        Assert.Equal(1, up.y, 3);
+    }
+
+    [Fact]
+    public void TheRunSpeedPerkSpeedsUpItsPlayerOnceEveryRun()
+    {
+        Begin();
+        PlayerPrefs.SetInt("currentPerk", (int)ParagonPerk.RunSpeed);
+        for (int run = 0; run < 2; run++)
+        {
+            Play("wait 1");
+            Assert.Equal(92 * 1.15f, Mathf.Abs(Game.player.GetAbsoluteSpeed()) / (Game.gameSpeed * Time.fixedDeltaTime), 2);
+            Run("wait 12", "click Return", "wait 3");
+        }
+    }
+
+    [Fact]
+    public void TheWorldsHazardsComeAtThePlayerAndEachLinkIsMadeOnce()
+    {
+        // Hard: boulders are thrown from beside the screen toward the player; a ring's sound stays on its ring
+        Begin();
+        Run("click Next", "wait 0.6", "click Next", "wait 0.6");
+        Play("wait 4");
+        Boulder boulder = Object.FindObjectOfType<Boulder>();
+        Assert.True(Vector2.Dot(((Vector2)(Game.player.transform.position - boulder.transform.position)).normalized, boulder.rigidbody2D.velocity.normalized) > 0.5f);
+        Run("wait 5");
+        RingedNode[] rings = Object.FindObjectsOfType<RingedNode>();
+        Assert.NotEmpty(rings);
+        foreach (AudioSource sound in Object.FindObjectsOfType<AudioSource>().Where(a => a.clip != null && a.clip.name == "ElectricCubeLoop"))
+            Assert.Contains(rings, r => Vector2.Distance(r.transform.position, sound.transform.position) <= r.nodeSize * 1.2f);
+
+        // Only Capsules: no two electric links join the same two nodes
+        Begin();
+        Run("click Next", "wait 0.6", "click Next", "wait 0.6", "click Next", "wait 0.6");
+        Play("wait 10");
+        Electricity[] links = Object.FindObjectsOfType<Electricity>().Where(e => e.fromNode != null).ToArray();
+        Assert.NotEmpty(links);
+        Assert.Equal(links.Length, links.Select(e => new { e.fromNode, e.toNode }).Distinct().Count());
+    }
+
+    [Fact]
+    public void ANodeThatExplodedExplodesAgainWhenThePoolHandsItOutAgain()
+    {
+        Begin();
+        Play("wait 1");
+        SpawnPool pool = PoolManager.Pools["Nodes"];
+        Node node = pool.Spawn(pool.prefabs[0]).GetComponent<Node>();
+        for (int life = 0; life < 2; life++)
+        {
+            // the player stands on it past its fuse (time runs slower once the run has ended)
+            node.PlayerSurfaced(true);
+            Run("wait 9");
+            node.PlayerSurfacedUpdate(Game.player);
+            Run("wait 4");
+            Assert.False(pool.IsSpawned(node.transform));
+            for (int i = 0; i < 50 && !pool.IsSpawned(node.transform); i++) pool.Spawn(pool.prefabs[0]);
+        }
+    }
+
+    [Fact]
+    public void ALeaderboardGhostThatComesAfterTheRunStartedStillAppears()
+    {
+        Begin();
+        Play("wait 3");
+        Assert.False(GhostPlayer.MainGhost.gameObject.activeSelf); // no best run of the mode yet
+
+        // it turned and died in the same step, both before the run's time now
+        Recording recording = new Recording();
+        recording.RecordEvent(5, Recording.EventType.Flip, null);
+        recording.RecordEvent(0, Recording.EventType.Die, null);
+        string ghost = new JObject { { "seed", Game.Seed }, { "suit", 0 }, { "rocket", 0 }, { "perk", 0 }, { "recording", recording.Serialize() } }.ToString();
+        GhostPlayer.TempRecordingGameMode = GameMode.Easy; // as StartGameFromGlobalHighscore sets it
+        // as HighscoreService.OnGhostDownloaded hands it on; a seek that never ends would hang the run
+        Thread loading = new Thread(() => GhostPlayer.OnGhostFileLoaded(OFCIO.ZipRecording(ghost))) { IsBackground = true };
+        loading.Start();
+        Assert.True(loading.Join(5000));
+        Assert.True(GhostPlayer.MainGhost.gameObject.activeSelf);
+    }
+
+    [Fact]
     public void AJumpByKeysOrByTouchesLandsOnTheSameOtherNode()
     {
         Begin();
@@ -99,7 +194,7 @@ public class RunTests
         Assert.Equal("Nightmare", Read(shown, "Face0/Title"));
         Assert.Equal("Watch", Read(shown, "Play/Label"));
 
-        shown = Run("click Watch", "wait 3", "click LoadingDone", "wait 1", "show");
+        shown = Run("click Play", "wait 3", "click LoadingDone", "wait 1", "show");
         Assert.Equal("Recorded run", Read(shown, "DemoPanel/Title"));
         Assert.Equal("Buy", Read(shown, "DemoPanel/BuyMode/Label"));
         Assert.Same(GhostPlayer.MainGhost, Game.player);

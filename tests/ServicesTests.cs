@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Threading;
 using System.Collections.Generic;
 using UnityEngine;
@@ -71,6 +72,29 @@ public class ServicesTests : IDisposable
 
 		Assert.False(wizard.IsAuthenticated);
 		Assert.Equal(string.Empty, wizard.AuthToken);
+		Assert.Equal("Lasthuman0", wizard.UserName);
+	}
+
+	[Fact]
+	public void SignInWhoseUserInfoFailsKeepsItsTokenAndTakesTheOfflineName()
+	{
+		// a server that signs the device in, then is gone before the user info request
+		server.Stop();
+		HttpListener once = new HttpListener();
+		once.Prefixes.Add("http://127.0.0.1:" + GameServer.Port + "/");
+		once.Start();
+		new Thread(() =>
+		{
+			HttpListenerContext c = once.GetContext();
+			byte[] token = System.Text.Encoding.UTF8.GetBytes("{\"Token\":\"t1\"}");
+			c.Response.OutputStream.Write(token, 0, token.Length);
+			c.Response.Close();
+			once.Close();
+		}) { IsBackground = true }.Start();
+
+		BRAVAFENAuthWizard wizard = BRAVAFENAuthWizard.Instance;
+		RunUntil(() => wizard.UserName != null);
+		Assert.Equal("t1", wizard.AuthToken);
 		Assert.Equal("Lasthuman0", wizard.UserName);
 	}
 

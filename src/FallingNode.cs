@@ -140,7 +140,7 @@ public class FallingNode : MonoBehaviour {
 		if (!rend.isVisible && node.PlayersSurfaced < 1 && col.enabled && !offScreenCheck) {
 			nextOffScreenTime = Time.time + 2f;
 			offScreenCheck = true;
-		} else if (rend.isVisible || node.PlayersSurfaced > 0 && !col.enabled) {
+		} else if (rend.isVisible || node.PlayersSurfaced > 0) {
 			offScreenCheck = false;
 			col.enabled = true;
 		}

@@ -99,8 +99,13 @@ public class GlobalHighscores
             highscoreContainers.Add(highscoreContainer);
         }
 
-        if(onDownloadFinished != null)
+        // A list is shown once, and only while its kind of board is chosen, so that quick switches
+        // do not stack two boards.
+        if(onDownloadFinished != null && IsDaily)
+        {
             onDownloadFinished(mode, highscoreContainers);
+            onDownloadFinished = null;
+        }
     }
     
     public static void HighscoresDownloaded(GameMode mode, JArray jArray)
@@ -123,12 +128,17 @@ public class GlobalHighscores
 
         HighscoresPerGameMode[mode] = highscoreContainers;
         SavePlayerPrefs(mode, jArray);
-        if(onDownloadFinished != null)
+        if(onDownloadFinished != null && !IsDaily)
+        {
             onDownloadFinished(mode, highscoreContainers);
+            onDownloadFinished = null;
+        }
     }
 
     static void SavePlayerPrefs(GameMode mode, JArray jArray)
     {
+        // Entries of an earlier, longer list are removed, so they are not read back as current.
+        ClearCached(mode);
         var cntr = 1;
         foreach (var result in jArray)
         {

@@ -39,6 +39,8 @@ public class HighscoreService
 
     public static void OnLocalUserHighscoreLoadedFromGameMode(Request request)
     {
+        if (request.response == null)
+            return;
         Debug.Log(request.response.Text);
     }
 

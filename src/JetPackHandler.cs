@@ -58,7 +58,9 @@ public class JetPackHandler : MonoBehaviour
 	
 	void FixedUpdate ()
 	{
-		particles.startSize = Mathf.Lerp(particles.startSize, minStartSize, Time.fixedDeltaTime * 3);
+		// Only while boosting, so that DisableJetPack's shrinking can reach its end.
+		if (player.jumping)
+			particles.startSize = Mathf.Lerp(particles.startSize, minStartSize, Time.fixedDeltaTime * 3);
 		particles.gravityModifier = -Game.gameSpeed * 0.05f;
 	}
 	

@@ -37,6 +37,7 @@ public class LinkedNode : MonoBehaviour
 			}
 
 			this.electricity.SetNodes(this,otherNode);
+			this.otherNode = otherNode;
 			
 			this.electricity.start = transform.position;
 			

@@ -303,7 +303,7 @@ public class MenuStateMachine : MonoBehaviour
 
     /// <summary>
     /// The target state is stored at once, so a later call before the wait ends still counts,
-    /// though only the first coroutine runs.
+    /// though only the first coroutine runs, and sets the state last stored.
     /// </summary>
     public void ChangeStateDelayed(int stateIndex)
     {
@@ -311,6 +311,7 @@ public class MenuStateMachine : MonoBehaviour
         currentState = newState;
         if (isChangingState)
             return;
+        isChangingState = true;
         quitDelay = 1.75f;
         StartCoroutine(WaitForStateChange(newState));
     }
@@ -322,7 +323,7 @@ public class MenuStateMachine : MonoBehaviour
 
         yield return new WaitForSeconds(curDelay);
 
-        SetState(state);
+        SetState(currentState);
         isChangingState = false;
     }
 

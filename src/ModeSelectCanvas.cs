@@ -32,9 +32,9 @@ public class ModeSelectCanvas : MonoBehaviour {
 
     void Awake() {
         // The first and last UniqueNodeID names are not shown as achievements, so one image per
-        // remaining name is needed; the template itself is the first, hence two fewer clones than
-        // names.
-        int achievementCount = System.Enum.GetNames(typeof(UniqueNodeID)).Length - 2;
+        // remaining name is needed; the template itself is the first, hence three fewer clones
+        // than names.
+        int achievementCount = System.Enum.GetNames(typeof(UniqueNodeID)).Length - 3;
         achievementImages = new List<Image>();
         achievementImages.Add(AchievementImage.GetComponent<Image>());
         for (int i = 0; i < achievementCount; i++) {

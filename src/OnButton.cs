@@ -13,7 +13,7 @@ public class OnButton : MonoBehaviour {
 		// button does not trigger it.
 		if(lastEnableTime + 0.2 < Time.time && Input.GetKeyDown(Key)) {
 			OnButtonClick();
-		} else if (Holdable && Input.GetKey(Key)) {
+		} else if (Holdable && lastEnableTime + 0.2 < Time.time && Input.GetKey(Key)) {
 			OnButtonClick();
 		}
 		else if (isHolding) {

@@ -40,8 +40,6 @@ public class PlayerTargetTransformHandler : MonoBehaviour {
 		// Turns at most 300 degrees per second, so a half-turn flip takes about 0.6 s.
 		MoveTransform.localRotation = Quaternion.RotateTowards(MoveTransform.localRotation, target.localRotation, Time.deltaTime * 300);	
 
-		// newTarget is computed but both branches lerp to targetLookAt, so the mirror copy does
-		// not affect the result.
 		if(targetLookAt == LookAtRunning) {
 			// Pick the running lookAt with the most
 			// negative Z value
@@ -49,7 +47,7 @@ public class PlayerTargetTransformHandler : MonoBehaviour {
 				 LookAtRunning.position : lookAtRunning2.position;
 
 			// A factor of deltaTime times 6 closes roughly 10% of the gap per frame at 60 fps.
-			BaseLookAt.position = Vector3.Lerp(BaseLookAt.position, targetLookAt.position, Time.deltaTime * 6);
+			BaseLookAt.position = Vector3.Lerp(BaseLookAt.position, newTarget, Time.deltaTime * 6);
 		}
 		else {
 			BaseLookAt.position = Vector3.Lerp(BaseLookAt.position, targetLookAt.position, Time.deltaTime * 6);

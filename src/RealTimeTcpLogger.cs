@@ -64,9 +64,8 @@ class RealTimeAsyncTcpLogger
     {
         try
         {
-            // Takes the first address, but the socket is IPv4-only, so an IPv6 first entry makes
-            // the connect fail.
-            trackingServer = Dns.EndGetHostEntry(ar).AddressList[0];
+            // Takes the first IPv4 address, since the socket is IPv4-only.
+            trackingServer = Array.Find(Dns.EndGetHostEntry(ar).AddressList, a => a.AddressFamily == AddressFamily.InterNetwork);
 
             if (verbose) Application.ExternalCall("console.log", "found ip for tracking server " + trackingServer);
 
@@ -89,6 +88,7 @@ class RealTimeAsyncTcpLogger
         }
         catch (Exception e)
         {
+            ((AsyncClientData)ar.AsyncState).Client.Close();
             if (verbose) Application.ExternalCall("console.log", string.Format("RealTimeAsyncTcpLogger - ConnectCallback: ERROR - {0}", e.ToString()));
         }
     }

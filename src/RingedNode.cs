@@ -70,9 +70,10 @@ public class RingedNode : MonoBehaviour {
 
             var ringObject = ringObjects[i];
 
-            // A destroyed ring object makes the component remove itself, stopping the spin for
-            // every object.
+            // A destroyed ring object makes the component remove itself and its sound, stopping
+            // the spin for every object.
             if ((ringObject) == false) {
+                Destroy(audioSource.gameObject);
                 Destroy(this);
                 return;
             }

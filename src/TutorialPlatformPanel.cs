@@ -58,6 +58,7 @@ public class TutorialPlatformPanel : MonoBehaviour {
 		if (Game.player.isDead || !gameObject.activeSelf) return;
 
 		jumpTime = Time.time;
+		isJumping = true;
 
 		foreach(Graphic g in JumpGlows) {
 			g.color = Color.white;

@@ -45,8 +45,8 @@ namespace Newtonsoft.Json.Utilities
             {
                 if (_store == null)
                 {
-                    _store = new Dictionary<TKey, TValue>();
-                    _store[key] = value;
+                    // Filled before it is published, as below, so a reader never sees it change.
+                    _store = new Dictionary<TKey, TValue> { { key, value } };
                 }
                 else
                 {

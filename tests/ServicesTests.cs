@@ -78,22 +78,33 @@ public class ServicesTests : IDisposable
 	[Fact]
 	public void SignInWhoseUserInfoFailsKeepsItsTokenAndTakesTheOfflineName()
 	{
-		// a server that signs the device in, then is gone before the user info request
+		// a server that signs the device in and drops every other request, the user info request too
 		server.Stop();
-		HttpListener once = new HttpListener();
-		once.Prefixes.Add("http://127.0.0.1:" + GameServer.Port + "/");
-		once.Start();
+		System.Net.Sockets.TcpListener signInOnly = new System.Net.Sockets.TcpListener(IPAddress.Loopback, GameServer.Port);
+		signInOnly.Start();
 		new Thread(() =>
 		{
-			HttpListenerContext c = once.GetContext();
-			byte[] token = System.Text.Encoding.UTF8.GetBytes("{\"Token\":\"t1\"}");
-			c.Response.OutputStream.Write(token, 0, token.Length);
-			c.Response.Close();
-			once.Close();
+			try
+			{
+				while (true)
+				{
+					using (System.Net.Sockets.TcpClient client = signInOnly.AcceptTcpClient())
+					{
+						byte[] request = new byte[4096];
+						int read = client.GetStream().Read(request, 0, request.Length);
+						if (!System.Text.Encoding.ASCII.GetString(request, 0, read).Contains("AuthenticateMobileUser"))
+							continue;
+						byte[] token = System.Text.Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 14\r\nConnection: close\r\n\r\n{\"Token\":\"t1\"}");
+						client.GetStream().Write(token, 0, token.Length);
+					}
+				}
+			}
+			catch (Exception) { }
 		}) { IsBackground = true }.Start();
 
 		BRAVAFENAuthWizard wizard = BRAVAFENAuthWizard.Instance;
-		RunUntil(() => wizard.UserName != null);
+		try { RunUntil(() => wizard.UserName != null); }
+		finally { signInOnly.Stop(); }
 		Assert.Equal("t1", wizard.AuthToken);
 		Assert.Equal("Lasthuman0", wizard.UserName);
 	}

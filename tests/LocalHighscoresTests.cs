@@ -26,7 +26,7 @@ public class LocalHighscoresTests
     {
         PlayerPrefs.SetInt("Medium_survivalTime_11", 5000);
         PlayerPrefs.SetInt("Medium_survivalTime_daily", 4000);
-        PlayerPrefs.SetString("Medium_dailyRecordTIme", DateTime.Now.AddDays(-2).ToString());
+        PlayerPrefs.SetString("Medium_dailyRecordTIme", DateTime.Now.AddDays(-2).ToString(CultureInfo.InvariantCulture));
         LocalHighscores.Init();
 
         Assert.Equal(NewHighscoreType.DailyHighscore, LocalHighscores.Set(GameMode.Medium, 10));

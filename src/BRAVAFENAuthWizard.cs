@@ -126,7 +126,7 @@ public class BRAVAFENAuthWizard : MonoBehaviour {
 			TokenJSON = new Hashtable()
 			{
 				{"Token", AuthToken},
-				{"GameVersion", 11}
+				{"GameVersion", Settings.BackendVersion}
 			};
 			
 			var userInfoRequest = new HTTP.Request("POST", Endpoint + "User/GetUserInfo/", TokenJSON);

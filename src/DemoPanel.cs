@@ -21,7 +21,7 @@ public class DemoPanel : MonoBehaviour {
 			else
 			{
                 // Counts demo views only for modes the player does not own.
-                RealTimeTcpLogger.TrySend( string.Format ("bravafen.{0}.viewedDemos.{1}:1|c", 1021, GameSettings.CurrentMode), autoStart:true );
+                RealTimeTcpLogger.TrySend( string.Format ("bravafen.{0}.viewedDemos.{1}:1|c", Settings.LoggingVersion, GameSettings.CurrentMode), autoStart:true );
 			}
 		}
 	}
@@ -41,7 +41,7 @@ public class DemoPanel : MonoBehaviour {
 			Debug.Log("ERROR");
 			return;
 		}
-        RealTimeTcpLogger.TrySend( string.Format ("bravafen.{0}.modesPurchasedDemo.{1}:1|c", 1021, BRAVAFENStoreWrapper.ProductToGameMode(product)), autoStart:true );
+        RealTimeTcpLogger.TrySend( string.Format ("bravafen.{0}.modesPurchasedDemo.{1}:1|c", Settings.LoggingVersion, BRAVAFENStoreWrapper.ProductToGameMode(product)), autoStart:true );
 		RestartAfterPurchase();
 	}
 

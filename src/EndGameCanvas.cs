@@ -26,7 +26,7 @@ public class EndGameCanvas : MonoBehaviour
 		// deathString would throw here.
 		loggedDeathString = int.TryParse(loggedDeathString[loggedDeathString.Length-1].ToString(),out number) ?  loggedDeathString.Remove(deathString.Length-1) : loggedDeathString;
 		
-		RealTimeTcpLogger.TrySend("bravafen."+1021+".deathTypes."+loggedDeathString+":1|c");
+		RealTimeTcpLogger.TrySend("bravafen."+Settings.LoggingVersion+".deathTypes."+loggedDeathString+":1|c");
 
 		ReturnText.text = LocalizationManager.GetString(GameSettings.CurrentMode == GameMode.Tutorial ? "continue" : "return");
 		RetryText.text = LocalizationManager.GetString("retry");
@@ -64,7 +64,7 @@ public class EndGameCanvas : MonoBehaviour
 			int curPoints = ProgressionManager.GetPoints();
 
 			// At level 8, no points are added and no panel is shown.
-			if (ProgressionManager.GetParagonLevelFromPoints(curPoints) == 8)
+			if (ProgressionManager.GetParagonLevelFromPoints(curPoints) == ProgressionManager.MaxLevel)
 				yield break;
 
 			ProgressionManager.PlayedGameMode(GameSettings.CurrentMode);
@@ -149,7 +149,7 @@ public class EndGameCanvas : MonoBehaviour
 
 	private void LogRetries()
 	{
-		RealTimeTcpLogger.TrySend("bravafen."+1021+".retries."+ GameSettings.CurrentMode +":"+retries+"|ms");
+		RealTimeTcpLogger.TrySend("bravafen."+Settings.LoggingVersion+".retries."+ GameSettings.CurrentMode +":"+retries+"|ms");
 		retries = 0;
 	}
 

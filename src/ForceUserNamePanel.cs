@@ -24,7 +24,7 @@ public class ForceUserNamePanel : MonoBehaviour
 		// The flow counter is sent only the first time a name is confirmed.
 		if(PlayerPrefs.GetInt("userNameSet",0) == 0)
 		{
-			RealTimeTcpLogger.TrySend("bravafen."+1021+".flow.setUserName:1|c");
+			RealTimeTcpLogger.TrySend("bravafen."+Settings.LoggingVersion+".flow.setUserName:1|c");
 		}
 		
 		PlayerPrefs.SetInt("userNameSet",1);		

@@ -304,7 +304,7 @@ public class Game : MonoBehaviour {
 		else
 		{
 			// Losing focus sends a session-end stat with mode and time tier as a counter of 1.
-			string playerCrashedBeforeEndGame = "bravafen." + 1021 + ".sessionEnds." + TimeTier.GetTimeTier() + ".closedFrom" + GameSettings.CurrentMode + ":1|c";
+			string playerCrashedBeforeEndGame = "bravafen." + Settings.LoggingVersion + ".sessionEnds." + TimeTier.GetTimeTier() + ".closedFrom" + GameSettings.CurrentMode + ":1|c";
 			RealTimeTcpLogger.TrySend(playerCrashedBeforeEndGame);
 		}
 	}

@@ -32,22 +32,22 @@ public class HighscorePanelEntry : MonoBehaviour
     {
         if (GhostPlayer.ViewMode)
         {
-            RealTimeTcpLogger.TrySend("bravafen." + 1021 + ".highscoreViews:1|c");
+            RealTimeTcpLogger.TrySend("bravafen." + Settings.LoggingVersion + ".highscoreViews:1|c");
             // The "flow" counter is sent only the first time, tracked by a PlayerPrefs flag that
             // also hides the prompt in SetAsLast.
             if (PlayerPrefs.GetInt("hasViewedGlobal", 0) == 0)
             {
                 PlayerPrefs.SetInt("hasViewedGlobal", 1);
-                RealTimeTcpLogger.TrySend("bravafen." + 1021 + ".flow.viewedFromHighscore:1|c");
+                RealTimeTcpLogger.TrySend("bravafen." + Settings.LoggingVersion + ".flow.viewedFromHighscore:1|c");
             }
         }
         else if (!IsLocalPlayer.activeSelf)
         {
-            RealTimeTcpLogger.TrySend("bravafen." + 1021 + ".highscoreChallenges:1|c");
+            RealTimeTcpLogger.TrySend("bravafen." + Settings.LoggingVersion + ".highscoreChallenges:1|c");
             if (PlayerPrefs.GetInt("hasChallengedGlobal", 0) == 0)
             {
                 PlayerPrefs.SetInt("hasChallengedGlobal", 1);
-                RealTimeTcpLogger.TrySend("bravafen." + 1021 + ".flow.challengedFromHighscore:1|c");
+                RealTimeTcpLogger.TrySend("bravafen." + Settings.LoggingVersion + ".flow.challengedFromHighscore:1|c");
             }
         }
         ParentCanvas.Challenge(HighscoreId, Seed);

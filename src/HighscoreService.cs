@@ -18,9 +18,7 @@ public class HighscoreService
             Hashtable bodyData = new Hashtable();
             bodyData.Add("Token", BRAVAFENAuthWizard.Instance.AuthToken);
             bodyData.Add("GameMode", (int) gameMode);
-            // The same GameVersion value is hard-coded in every request body, so change them all
-            // together.
-            bodyData.Add("GameVersion", 11);
+            bodyData.Add("GameVersion", Settings.BackendVersion);
 
             Request req = new Request("POST", BRAVAFENAuthWizard.Endpoint + baseUrl + "GetUserHighscoreByGameMode/", bodyData);
             // Up to two retries; the same retry count and 3000 timeout are used by every request
@@ -76,7 +74,7 @@ public class HighscoreService
             Hashtable bodyData = new Hashtable();
             bodyData.Add("Token", BRAVAFENAuthWizard.Instance.AuthToken);
             bodyData.Add("GameMode", (int) gameMode);
-            bodyData.Add("GameVersion", 11);
+            bodyData.Add("GameVersion", Settings.BackendVersion);
 
             Request req = new Request("POST", BRAVAFENAuthWizard.Endpoint + baseUrl + "GetAllHighscoreByGameMode/", bodyData);
             req.maximumRetryCount = 2;
@@ -96,7 +94,7 @@ public class HighscoreService
             Hashtable bodyData = new Hashtable();
             bodyData.Add("Token", BRAVAFENAuthWizard.Instance.AuthToken);
             bodyData.Add("GameMode", (int) gameMode);
-            bodyData.Add("GameVersion", 11);
+            bodyData.Add("GameVersion", Settings.BackendVersion);
 
             Request req = new Request("POST", BRAVAFENAuthWizard.Endpoint + baseUrl + "GetDailyHighscoreByGameMode/", bodyData);
             req.maximumRetryCount = 2;
@@ -160,7 +158,7 @@ public class HighscoreService
         bodyData.Add("Seed", seed);
         bodyData.Add("Score", score);
         bodyData.Add("Ghost", ghostFile);
-        bodyData.Add("GameVersion",11);
+        bodyData.Add("GameVersion", Settings.BackendVersion);
 
         Request req = new Request("POST", BRAVAFENAuthWizard.Endpoint + baseUrl + "NewHighscore/", bodyData);
         req.maximumRetryCount = 2;
@@ -209,7 +207,7 @@ public class HighscoreService
         Hashtable bodyData = new Hashtable();
         // Unlike the other requests, this body carries no token, only the user id.
         bodyData.Add("UserId", userId);
-        bodyData.Add("GameVersion", 11);
+        bodyData.Add("GameVersion", Settings.BackendVersion);
 
         Request req = new Request("POST", BRAVAFENAuthWizard.Endpoint + baseUrl + "GetFriendHighscores/", bodyData);
         req.maximumRetryCount = 2;

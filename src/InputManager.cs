@@ -6,9 +6,9 @@ public class InputManager : MonoBehaviour
 	private static KeyCode jumpKey;
 	public static KeyCode FlipKey {
 		get { 
-			// KeyCode 0 is treated as "not loaded yet", which triggers reading the saved bindings
+			// KeyCode.None is treated as "not loaded yet", which triggers reading the saved bindings
 			// on first access.
-			if ((int)flipKey == 0)
+			if (flipKey == KeyCode.None)
 				LoadFromPlayerPrefs ();
 
 			return flipKey;
@@ -21,7 +21,7 @@ public class InputManager : MonoBehaviour
 	
 	public static KeyCode JumpKey {
 		get { 
-			if ((int)jumpKey == 0)
+			if (jumpKey == KeyCode.None)
 				LoadFromPlayerPrefs ();
 
 			return jumpKey;
@@ -59,14 +59,14 @@ public class InputManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Accepts the KeyCode ranges 97–122 and 256–272, plus the listed modifier and arrow keys.
+	/// Accepts the keys A–Z and Keypad0–KeypadEquals, plus the listed modifier and arrow keys.
 	/// </summary>
 	public static bool IsValidInput (KeyCode key)
 	{
-		if ((int)key >= 97 && (int)key <= 122)
+		if (key >= KeyCode.A && key <= KeyCode.Z)
 			return true;
 
-		if ((int)key >= 256 && (int)key <= 272)
+		if (key >= KeyCode.Keypad0 && key <= KeyCode.KeypadEquals)
 			return true;
 
 		foreach (KeyCode k in ValidKeys) {
@@ -74,7 +74,7 @@ public class InputManager : MonoBehaviour
 				return true;
 		}
 
-		if ((int)key != 0)
+		if (key != KeyCode.None)
 			Debug.Log ("invalid input: " + key + " " + (int)key);
 		return false;
 	}

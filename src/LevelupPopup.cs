@@ -19,7 +19,7 @@ public class LevelupPopup : MonoBehaviour
     {
         gameObject.SetActive(true);
         Perk = perk;
-        RealTimeTcpLogger.TrySend("bravafen." + 1021 + ".levelups.reachedLevel" + (int)perk + ":1|c");
+        RealTimeTcpLogger.TrySend("bravafen." + Settings.LoggingVersion + ".levelups.reachedLevel" + (int)perk + ":1|c");
         string perkAsString = ProgressionManager.GetLocForPerk(perk);
         LevelUpText.text = LocalizationManager.GetString("reached_level") + (int)perk;
         PerkTitle.text = LocalizationManager.GetString(perkAsString);

@@ -217,9 +217,9 @@ public class MenuStateMachine : MonoBehaviour
         {
             if (PlayerPrefs.GetInt("lookedAtApparel", 0) == 0)
             {
-                RealTimeTcpLogger.TrySend("bravafen." + 1021 + ".flow.enteredCustomizeMenu:1|c");
+                RealTimeTcpLogger.TrySend("bravafen." + Settings.LoggingVersion + ".flow.enteredCustomizeMenu:1|c");
             }
-            RealTimeTcpLogger.TrySend("bravafen." + 1021 + ".enteredCustomizeMenu:1|c");
+            RealTimeTcpLogger.TrySend("bravafen." + Settings.LoggingVersion + ".enteredCustomizeMenu:1|c");
             // The flow counter is sent only before this flag is first set, so it counts players
             // entering the menu for the first time.
             PlayerPrefs.SetInt("lookedAtApparel", 1);
@@ -237,7 +237,7 @@ public class MenuStateMachine : MonoBehaviour
         if (ShouldShowPurchasePrompt())
         {
             PurchasePopup.Open();
-            RealTimeTcpLogger.TrySend("bravafen." + 1021 + ".shownPurchasePrompt:1|c", echo : false);
+            RealTimeTcpLogger.TrySend("bravafen." + Settings.LoggingVersion + ".shownPurchasePrompt:1|c", echo : false);
             return;
         }
         
@@ -287,11 +287,11 @@ public class MenuStateMachine : MonoBehaviour
             // Leaving within 10 seconds of an interstitial is counted as closing after an ad.
             if (adShownTime > Time.time - 10)
             {
-                RealTimeTcpLogger.TrySend("bravafen." + 1021 + ".sessionEnds." + TimeTier.GetTimeTier() + ".closedAfterAd:1|c", echo : false);
+                RealTimeTcpLogger.TrySend("bravafen." + Settings.LoggingVersion + ".sessionEnds." + TimeTier.GetTimeTier() + ".closedAfterAd:1|c", echo : false);
             }
             else
             {
-                RealTimeTcpLogger.TrySend("bravafen." + 1021 + ".sessionEnds." + TimeTier.GetTimeTier() + ".closedFromMenu:1|c", echo: false);
+                RealTimeTcpLogger.TrySend("bravafen." + Settings.LoggingVersion + ".sessionEnds." + TimeTier.GetTimeTier() + ".closedFromMenu:1|c", echo: false);
             }
         }
     }
@@ -340,7 +340,7 @@ public class MenuStateMachine : MonoBehaviour
         if (!success) 
             return;
 
-        RealTimeTcpLogger.TrySend("bravafen." + 1021 + ".removedAds:1|c");
+        RealTimeTcpLogger.TrySend("bravafen." + Settings.LoggingVersion + ".removedAds:1|c");
         PlayerPrefs.SetInt(BRAVAFENProduct.EXTRA_NOADS + "_purchased", 1);
         TurnOffAdsButton.SetActive(false);
     }

@@ -131,7 +131,7 @@ public class ModeSelectCanvas : MonoBehaviour {
             // opened.
             if (PlayerPrefs.GetInt("hasViewedHighscores", 0) == 0) {
                 PlayerPrefs.SetInt("hasViewedHighscores", 1);
-                RealTimeTcpLogger.TrySend("bravafen." + 1021 + ".flow.openedHighscores:1|c", true);
+                RealTimeTcpLogger.TrySend("bravafen." + Settings.LoggingVersion + ".flow.openedHighscores:1|c", true);
                 HighscorePrompt.SetActive(false);
             } 
         }

@@ -303,7 +303,7 @@ public class ModeSelectCube : MonoBehaviour {
 		int highscoreSeed = PlayerPrefs.GetInt(gameModes [currentModeIndex] + "_highscoreSeed", -1000);
 		if (PlayerPrefs.GetInt("hasChallengedSelf", 0) == 0) {
 			PlayerPrefs.SetInt("hasChallengedSelf", 1);
-			RealTimeTcpLogger.TrySend("bravafen." + 1021 + ".flow.challengedSelf:1|c", true);
+			RealTimeTcpLogger.TrySend("bravafen." + Settings.LoggingVersion + ".flow.challengedSelf:1|c", true);
 		}
 		Debug.Log(highscoreSeed);
 		StartGame (highscoreSeed);
@@ -365,7 +365,7 @@ public class ModeSelectCube : MonoBehaviour {
 
 				int watchedDemos = PlayerPrefs.GetInt("watchedDemos", 0);
 				if (watchedDemos < 1) {
-					RealTimeTcpLogger.TrySend("bravafen." + 1021 + ".flow.watchedFirstDemo:1|c", true);
+					RealTimeTcpLogger.TrySend("bravafen." + Settings.LoggingVersion + ".flow.watchedFirstDemo:1|c", true);
 				}
 				// The count stops at ten; it only needs to pass the prompt threshold of three.
 				if (watchedDemos < 10) {
@@ -379,7 +379,7 @@ public class ModeSelectCube : MonoBehaviour {
 			if (!basicModes.Contains(gameModes[currentModeIndex])) {
 				PlayerPrefs.SetInt("hasStartedSpecialMode", 1);
 			}
-			RealTimeTcpLogger.TrySend("bravafen." + 1021 + ".startedGameModeFromMainMenu." + gameModes[currentModeIndex] + ":1|c", true);
+			RealTimeTcpLogger.TrySend("bravafen." + Settings.LoggingVersion + ".startedGameModeFromMainMenu." + gameModes[currentModeIndex] + ":1|c", true);
 		}
 
 		// Unity holds async progress at 0.9 until activation is allowed, so waiting past 0.85
@@ -423,7 +423,7 @@ public class ModeSelectCube : MonoBehaviour {
 			return;
 		}
 
-		RealTimeTcpLogger.TrySend("bravafen." + 1021 + ".modesPurchasedMenu." + BRAVAFENStoreWrapper.ProductToGameMode(product) + ":1|c", true);
+		RealTimeTcpLogger.TrySend("bravafen." + Settings.LoggingVersion + ".modesPurchasedMenu." + BRAVAFENStoreWrapper.ProductToGameMode(product) + ":1|c", true);
 
 		GameMode mode = BRAVAFENStoreWrapper.ProductToGameMode(product);
         SetPurchaseInfo();

@@ -198,7 +198,7 @@ public class Node : MonoBehaviour, System.IComparable<Node>
         // This radius is in position-parameter units, so larger circles give a narrower pickup
         // window.
         if (spline == null)
-            radius = ((1f / ( GetComponentInChildren<Collider2D>().bounds.size.x ) ) * 3.1415927f);
+            radius = ((1f / ( GetComponentInChildren<Collider2D>().bounds.size.x ) ) * Mathf.PI);
 
         foreach (TimeCapsule tc in timeCapsules)
         {
@@ -397,7 +397,7 @@ public class Node : MonoBehaviour, System.IComparable<Node>
 
         SpawnPool pool = PoolManager.Pools["Objects"];
         // For circle nodes, length is the circumference from the bounds width.
-        float length = spline ? spline.Length : (col.bounds.size.x) * 3.1415927f;
+        float length = spline ? spline.Length : (col.bounds.size.x) * Mathf.PI;
 
         float min = BRAVAFENRandom.RandomFloatRange(0.5f, 1.0f, rand);
         float max = BRAVAFENRandom.RandomFloatRange(1.1f, 2f, rand);

@@ -20,7 +20,7 @@ public class ProgressionManager {
         if (points < 55000) return 5;
         if (points < 100000) return 6;
         if (points < 180000) return 7;
-        return 8;
+        return MaxLevel;
     }
 
     /// <summary>
@@ -256,7 +256,7 @@ public class ProgressionManager {
 
 	public static void Equip(ParagonPerk perk) {
 		PlayerPrefs.SetInt("currentPerk", (int)perk);
-		RealTimeTcpLogger.TrySend("bravafen." + 1021 + ".equippedPerk" + perk + ":1|c", true);
+		RealTimeTcpLogger.TrySend("bravafen." + Settings.LoggingVersion + ".equippedPerk" + perk + ":1|c", true);
 	}
 
 }

@@ -70,7 +70,7 @@ public class SettingsPanel : MonoBehaviour {
         NotificationToggle.isOn = Settings.EnableNotifications;
 
         FrameRateText.text = Settings.TargetFrameRate + "";
-        VersionAndUserID.text = "BACKEND VERSION: 1.0." + 11 + " USER ID: " + BRAVAFENAuthWizard.Instance.UserId;
+        VersionAndUserID.text = "BACKEND VERSION: 1.0." + Settings.BackendVersion + " USER ID: " + BRAVAFENAuthWizard.Instance.UserId;
         DefaultNameText.text = BRAVAFENAuthWizard.Instance.UserName;
         // Empty means no new name this visit, so a name typed during an earlier visit is not
         // applied by Save.
@@ -174,7 +174,7 @@ public class SettingsPanel : MonoBehaviour {
         if (tempUserName != string.Empty) {
             // The event is sent only for the first name ever set on this device.
             if(PlayerPrefs.GetInt("userNameSet", 0) == 0){
-                RealTimeTcpLogger.TrySend("bravafen." + 1021 + ".flow.setUserName:1|c", true);
+                RealTimeTcpLogger.TrySend("bravafen." + Settings.LoggingVersion + ".flow.setUserName:1|c", true);
             }
             PlayerPrefs.SetInt("userNameSet", 1);
 

@@ -212,7 +212,7 @@ public class SkinHandler : MonoBehaviour
         {
             return;
         }
-        RealTimeTcpLogger.TrySend("bravafen." + 1021 + ".productPurchased." + product + ":1|c", true);
+        RealTimeTcpLogger.TrySend("bravafen." + Settings.LoggingVersion + ".productPurchased." + product + ":1|c", true);
         this.SetRocket();
         this.SetSuit();
     }

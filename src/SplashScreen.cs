@@ -27,7 +27,7 @@ public class SplashScreen : MonoBehaviour
             PlayerPrefs.SetInt("hasStartedGame", 1);
             // Runs only on the very first launch; it stores the date that the retention day counts
             // below are measured from.
-            RealTimeTcpLogger.TrySend("bravafen." + 1021 + ".flow.firstLaunch:1|c",true);
+            RealTimeTcpLogger.TrySend("bravafen." + Settings.LoggingVersion + ".flow.firstLaunch:1|c",true);
             PlayerPrefs.SetString("firstLaunchDate", DateTime.Now.ToString());
 
         }
@@ -38,31 +38,31 @@ public class SplashScreen : MonoBehaviour
         // return on the 8th gives 7.
         if (lastDate != DateTime.Now.Date)
         {
-            RealTimeTcpLogger.TrySend("bravafen." + 1021 + ".dailyActiveUse:1|c", true);
+            RealTimeTcpLogger.TrySend("bravafen." + Settings.LoggingVersion + ".dailyActiveUse:1|c", true);
             PlayerPrefs.SetString("lastDay", DateTime.Now.ToString());
 
             DateTime firstDate = ParseDate(PlayerPrefs.GetString("firstLaunchDate", "10/22/1989 7:25:46 PM")).Date;
             int difference = Mathf.Abs((firstDate.Date - DateTime.Now.Date).Days);
             if (difference == 1)
             {
-                RealTimeTcpLogger.TrySend("bravafen." + 1021 + ".retention.dayOne:1|c", true);
+                RealTimeTcpLogger.TrySend("bravafen." + Settings.LoggingVersion + ".retention.dayOne:1|c", true);
             }
             else if (difference == 3)
             {
-                RealTimeTcpLogger.TrySend("bravafen." + 1021 + ".retention.dayThree:1|c", true);
+                RealTimeTcpLogger.TrySend("bravafen." + Settings.LoggingVersion + ".retention.dayThree:1|c", true);
             }
             else if (difference == 7)
             {
-                RealTimeTcpLogger.TrySend("bravafen." + 1021 + ".retention.daySeven:1|c", true);
+                RealTimeTcpLogger.TrySend("bravafen." + Settings.LoggingVersion + ".retention.daySeven:1|c", true);
             }
             else if (difference == 30)
             {
-                RealTimeTcpLogger.TrySend("bravafen." + 1021 + ".retention.dayThirty:1|c", true);
+                RealTimeTcpLogger.TrySend("bravafen." + Settings.LoggingVersion + ".retention.dayThirty:1|c", true);
             }            
         }
 
         BRAVAFENStoreWrapper.Init();
-        RealTimeTcpLogger.TrySend("bravafen." + 1021 + ".startedGame:1|c",true);
+        RealTimeTcpLogger.TrySend("bravafen." + Settings.LoggingVersion + ".startedGame:1|c",true);
         
         // Interstitials are cached only when neither no-ads nor the bundle is owned.
         if (!BRAVAFENStoreWrapper.OwnsProduct(BRAVAFENProduct.EXTRA_NOADS) && !BRAVAFENStoreWrapper.OwnsProduct(BRAVAFENProduct.ALL_GAME_MODES))

@@ -104,7 +104,7 @@ public class TutorialCanvas : MonoBehaviour
     {
         if (PlayerPrefs.GetInt("tutorialDone", 0) == 0)
         {
-            RealTimeTcpLogger.TrySend("bravafen." + 1021 + ".flow.tutorialSkipped:1|c", true);
+            RealTimeTcpLogger.TrySend("bravafen." + Settings.LoggingVersion + ".flow.tutorialSkipped:1|c", true);
         }
         PlayerPrefs.SetInt("tutorialDone", 1);
         StartCoroutine(this.LoadMenu());
@@ -175,7 +175,7 @@ public class TutorialCanvas : MonoBehaviour
             gameObject.SetActive(false);
             if (PlayerPrefs.GetInt("tutorialDone", 0) == 0)
             {
-                RealTimeTcpLogger.TrySend("bravafen." + 1021 + ".flow.tutorialDone:1|c", true);
+                RealTimeTcpLogger.TrySend("bravafen." + Settings.LoggingVersion + ".flow.tutorialDone:1|c", true);
             }
             PlayerPrefs.SetInt("tutorialDone", 1);
 

@@ -46,7 +46,7 @@ public class TutorialPlatformPanel : MonoBehaviour {
 	void LogTime(string stateName)	{
 		// Step times are sent only while the tutorialDone preference is still 0.
 		if (PlayerPrefs.GetInt("tutorialDone", 0) == 0) {
-			RealTimeTcpLogger.TrySend("bravafen." + 1021 + ".tutorialTimers." + stateName + ":" + Mathf.RoundToInt(_timer) + "|ms", true);
+			RealTimeTcpLogger.TrySend("bravafen." + Settings.LoggingVersion + ".tutorialTimers." + stateName + ":" + Mathf.RoundToInt(_timer) + "|ms", true);
 		}
 		// The reset runs even when nothing is sent, so each step's time counts from the previous
 		// step.

@@ -35,7 +35,7 @@ public class RunTests
     static JArray Events(string mode) { return (JArray)JObject.Parse(OFCIO.GetLocalRecording(mode))["recording"]; }
 
     /// <summary>The nodes landed on, as grid x, y and index in the square.</summary>
-    static string[] Landings(JArray events) { return events.Where(e => (int)e["t"] == 3).Select(e => e["data"]["x"] + "," + e["data"]["y"] + "," + e["data"]["n"]).ToArray(); }
+    static string[] Landings(JArray events) { return events.Where(e => (int)e["t"] == (int)Recording.EventType.Surface).Select(e => e["data"]["x"] + "," + e["data"]["y"] + "," + e["data"]["n"]).ToArray(); }
 
     static Node NodeAt(string landing)
     {

@@ -311,17 +311,14 @@ public class BasePlayer : MonoBehaviour
 			// On a round node the parameter runs against the speed sign, and the circumference is
 			// approximated as bounds width times pi. Repeat keeps it in [0, 1), so going past
 			// either end wraps around the circle.
-			this.positionParam = Mathf.Repeat(this.positionParam + -(this.GetSpeed() * ((!halfUpdate) ? 1f : 0.5f)) / (bounds.size.x * 3.14159274f) * this.speedBalance, 1f);
+			this.positionParam = Mathf.Repeat(this.positionParam + -(this.GetSpeed() * ((!halfUpdate) ? 1f : 0.5f)) / (bounds.size.x * Mathf.PI) * this.speedBalance, 1f);
 			float angle = 6.28318548f * this.positionParam;
 			// The node's rigidbody rotation is converted from degrees to radians, so the player's
 			// angle follows the platform as it spins.
-			float nodeRotation = 0.0174532924f * -this.lastSurfacedNode.rigidbody2D.rotation;
+			float nodeRotation = Mathf.Deg2Rad * -this.lastSurfacedNode.rigidbody2D.rotation;
 			angle -= nodeRotation;
 			Vector2 direction = new Vector2(Mathf.Cos(angle), Mathf.Sin(angle));
-			// The player stands 3.45 units outside the radius, the same value as
-			// playerDistFromGround.
-			Vector2 position = bounds.center + (Vector3)direction * (bounds.extents.x + 3.45f);
-			this.trueMove = position;
+			this.trueMove = bounds.center + (Vector3)direction * (bounds.extents.x + playerDistFromGround);
 			Vector3 up = this.ValidateUp(this.lastSurfacedNode.collider2D, direction, base.transform.position);
 			up.z = 0f;
 			this.trueUp = up.normalized;
@@ -335,16 +332,15 @@ public class BasePlayer : MonoBehaviour
 			Vector3 positionOnSpline = this.lastSurfacedNode.spline.GetPositionOnSpline(this.positionParam);
 			// The two samples ahead and behind are upVectorCalculationFactor units apart along the
 			// spline. Their bisector gives the surface normal at positionOnSpline.
-			Vector3 positionOnSpline2 = this.lastSurfacedNode.spline.GetPositionOnSpline(Mathf.Repeat(this.positionParam + this.upVectorCalculationFactor / this.currentSplineLength, 1f));
-			Vector3 positionOnSpline3 = this.lastSurfacedNode.spline.GetPositionOnSpline(Mathf.Repeat(this.positionParam - this.upVectorCalculationFactor / this.currentSplineLength, 1f));
-			Vector3 splineUp = this.ValidateUp(this.lastSurfacedNode.collider2D, this.GetUpVectorFromPoints(base.transform.up, positionOnSpline, positionOnSpline2, positionOnSpline3), positionOnSpline);
+			Vector3 nextPositionOnSpline = this.lastSurfacedNode.spline.GetPositionOnSpline(Mathf.Repeat(this.positionParam + this.upVectorCalculationFactor / this.currentSplineLength, 1f));
+			Vector3 prevPositionOnSpline = this.lastSurfacedNode.spline.GetPositionOnSpline(Mathf.Repeat(this.positionParam - this.upVectorCalculationFactor / this.currentSplineLength, 1f));
+			Vector3 splineUp = this.ValidateUp(this.lastSurfacedNode.collider2D, this.GetUpVectorFromPoints(base.transform.up, positionOnSpline, nextPositionOnSpline, prevPositionOnSpline), positionOnSpline);
 			splineUp.z = 0f;
 			this.trueUp = splineUp.normalized;
 			this.UpdateBalanceAngle(splineUp.normalized, halfUpdate);
 			// Uses the current transform.up and not the new splineUp, so the height offset trails
 			// the smoothed orientation by a frame.
-			Vector2 splinePosition = positionOnSpline + base.transform.up * 3.45f;
-			this.trueMove = splinePosition;
+			this.trueMove = positionOnSpline + base.transform.up * playerDistFromGround;
 		}
 		// Speed recovers toward 1 at the normal rate. Any value above 1 is pulled down ten times
 		// faster, and the clamp then caps it at 1.
@@ -425,7 +421,7 @@ public class BasePlayer : MonoBehaviour
 		newPosition.y += this.constantFallSpeed * this.fallAcceleration * Time.fixedDeltaTime * Mathf.Max(1f, Game.gameSpeed * 0.7f);
 		this.fallAcceleration += Time.fixedDeltaTime * (this.fallAccelerationRate * Mathf.Max(1f, Game.gameSpeed * 0.45f));
 		base.rigidbody2D.MovePosition(newPosition);
-		if (!this.jumping || (double)this.playerDir.y < -0.4)
+		if (!this.jumping || this.playerDir.y < -0.4)
 		{
 			float fallRate = (!this.jumping) ? Mathf.Lerp(1f, 0.2f, this.jumpTimer) : 1f;
 			this.accFallMod = Mathf.Clamp01(this.accFallMod + Time.fixedDeltaTime * (3f * fallRate) * Mathf.Max(Game.gameSpeed * 0.7f, 1f));
@@ -476,7 +472,7 @@ public class BasePlayer : MonoBehaviour
 		this.MeshAnimator.SetBool("Boost", false);
 		// Below 0.6 is a hard landing, and below 0.85 is a soft one. A slow player, with
 		// acceleration under 0.6, also counts as soft. Anything else plays the flow sound.
-		if ((double)landValue < 0.6)
+		if (landValue < 0.6)
 		{
 			if (this.jetPack)
 			{
@@ -487,7 +483,7 @@ public class BasePlayer : MonoBehaviour
 				AudioManager.PlaySound("Land " + UnityEngine.Random.Range(1, 6), base.transform, 0.15f, 0f, false, 1f);
 			}
 		}
-		else if ((double)landValue < 0.85 || (double)this.speedAcceleration < 0.6)
+		else if (landValue < 0.85 || this.speedAcceleration < 0.6)
 		{
 			if (this.jetPack)
 			{
@@ -740,7 +736,7 @@ public class BasePlayer : MonoBehaviour
 			sum += contactPoint.point;
 		}
 		// An empty array divides by zero and gives a NaN vector.
-		return sum / (float)points.Length;
+		return sum / points.Length;
 	}
 
 	public virtual void Die()
@@ -780,11 +776,11 @@ public class BasePlayer : MonoBehaviour
 	/// </summary>
 	protected Vector2 ValidateUp(Collider2D col, Vector2 up, Vector2 position)
 	{
-		for (int i = 0; i < 8; i++)
+		for (int i = 0; i < valIterations; i++)
 		{
 			// The lerp gives 3.125 on every pass, so all 8 passes probe the same two points. The
 			// loop therefore returns the same result as a single pass.
-			float dist = Mathf.Lerp(0f, 5f, 0.625f);
+			float dist = Mathf.Lerp(0f, valRange, 0.625f);
 			Vector2 above = position + up * dist;
 			Vector2 below = position + -up * dist;
 			bool aboveInside = col.OverlapPoint(above);

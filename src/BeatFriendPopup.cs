@@ -15,7 +15,7 @@ public class BeatFriendPopup : MonoBehaviour
 
 	public static void Open(string friendName)
 	{
-		GameObject popup = (GameObject)GameObject.Instantiate(Resources.Load<GameObject>("BeatFriendPopup"));
+		GameObject popup = GameObject.Instantiate(Resources.Load<GameObject>("BeatFriendPopup"));
 		popup.GetComponent<BeatFriendPopup>().Show(friendName);
 	}
 

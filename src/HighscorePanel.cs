@@ -151,7 +151,7 @@ public class HighscorePanel : MonoBehaviour
 
         LoadingIcon.SetActive(false);
 
-        GameObject entryGameObject = (GameObject)GameObject.Instantiate(Prefab.gameObject);
+        GameObject entryGameObject = GameObject.Instantiate(Prefab.gameObject);
         HighscorePanelEntry entry = entryGameObject.GetComponent<HighscorePanelEntry>();
         
         RectTransform rt = entryGameObject.GetComponent<RectTransform>();
@@ -240,7 +240,7 @@ public class HighscorePanel : MonoBehaviour
         bool ownsGameMode = BRAVAFENStoreWrapper.OwnsGameMode(mode);
         foreach (var highscore in highscores)
         {
-            GameObject entryGameObject = (GameObject)GameObject.Instantiate(Prefab.gameObject);
+            GameObject entryGameObject = GameObject.Instantiate(Prefab.gameObject);
             HighscorePanelEntry entry = entryGameObject.GetComponent<HighscorePanelEntry>();
 
             RectTransform rt = entryGameObject.GetComponent<RectTransform>();

@@ -40,7 +40,7 @@ public class ModeSelectCanvas : MonoBehaviour {
         for (int i = 0; i < achievementCount; i++) {
             // Clones keep the template's layout values only after being reset under the same
             // parent, so position, rotation and scale are zeroed explicitly.
-            var nextImage = (RectTransform)Instantiate(AchievementImage);
+            var nextImage = Instantiate(AchievementImage);
             nextImage.SetParent(AchievementImage.transform.parent);
             nextImage.anchoredPosition3D = Vector2.zero;
             nextImage.localEulerAngles = Vector3.zero;

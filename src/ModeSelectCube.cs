@@ -101,7 +101,7 @@ public class ModeSelectCube : MonoBehaviour {
 
         deathImages = new List<Image>() {DeathImageBase.GetComponent<Image> () };
 		for (int i = 0; i < names.Length; i++) {
-			var nextImage = (RectTransform)Instantiate(DeathImageBase);
+			var nextImage = Instantiate(DeathImageBase);
 			nextImage.SetParent(DeathImageBase.transform.parent);
 			nextImage.anchoredPosition3D = Vector2.zero;
 			nextImage.localEulerAngles = Vector3.zero;
@@ -134,7 +134,7 @@ public class ModeSelectCube : MonoBehaviour {
 		achievementImages = new List<Image>();
 		achievementImages.Add(AchievementBase.GetComponent<Image>());
 		for (int i = 0; i < achievementNames.Length - 2; i++) {
-			var nextImage = (RectTransform)Instantiate(AchievementBase);
+			var nextImage = Instantiate(AchievementBase);
 			nextImage.SetParent(AchievementBase.transform.parent);
 			nextImage.anchoredPosition3D = Vector2.zero;
 			nextImage.localEulerAngles = Vector3.zero;

@@ -29,7 +29,7 @@ public class PerkPanel : MonoBehaviour
         for (int i = 1; i < System.Enum.GetValues(typeof(ParagonPerk)).Length; i++)
         {
             ParagonPerk perk = ((ParagonPerk)i);
-            GameObject button = (GameObject)Instantiate(ButtonPrefab);
+            GameObject button = Instantiate(ButtonPrefab);
             bool enabled = level >= i;
             string text = enabled ? LocalizationManager.GetString(ProgressionManager.GetLocForPerk(perk)) : LocalizationManager.GetString("unlocks_at_level") + i;
 

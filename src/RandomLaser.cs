@@ -216,7 +216,7 @@ public class RandomLaser : MonoBehaviour {
 
 		if(initiated) return;
 
-		var laserGo = Instantiate(Game.library.randomLaser) as GameObject;
+		var laserGo = Instantiate(Game.library.randomLaser);
 		var actualLaser = laserGo.GetComponent<RandomLaser>();
 		
 		actualLaser.Initiate(point, direction);

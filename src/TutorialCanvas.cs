@@ -130,7 +130,7 @@ public class TutorialCanvas : MonoBehaviour
             {
                 // Takes the first held key in enum order; FirstOrDefault gives KeyCode.None if
                 // none is held.
-                var keyCode = ((KeyCode[]) Enum.GetValues(typeof (KeyCode))).Cast<KeyCode>().FirstOrDefault(Input.GetKey);
+                var keyCode = ((KeyCode[]) Enum.GetValues(typeof (KeyCode))).FirstOrDefault(Input.GetKey);
                 if (InputManager.IsValidInput(keyCode))
                 {
                     Time.timeScale = GameSettings.TimeScale;
@@ -152,7 +152,7 @@ public class TutorialCanvas : MonoBehaviour
         }
         else if (this.CurrentWaitingMode == InputWaitingMode.WaitingForFlip && Input.anyKeyDown)
         {
-            var keyCode2 = ((KeyCode[]) Enum.GetValues(typeof (KeyCode))).Cast<KeyCode>().FirstOrDefault(Input.GetKey);
+            var keyCode2 = ((KeyCode[]) Enum.GetValues(typeof (KeyCode))).FirstOrDefault(Input.GetKey);
             // The flip key must differ from the jump key, so the two actions stay distinct.
             if (InputManager.IsValidInput(keyCode2) && keyCode2 != InputManager.JumpKey)
             {

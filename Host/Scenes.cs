@@ -224,8 +224,7 @@ static class Scenes
         sl.Notifications = Txt(p, "NotificationsLabel");
         sp.NotificationToggle = Control<Toggle>(p, "Notifications", sp, "ToggleNotifications");
         sl.EnterName = Txt(p, "NameLabel");
-        InputField field = Control<InputField>(p, "Name", sp, "OnNameChange");
-        sp.NameField = field.gameObject;
+        sp.NameField = Control<InputField>(p, "Name", sp, "OnNameChange").gameObject;
         sp.DefaultNameText = Txt(p, "CurrentName");
         sp.VersionAndUserID = Txt(p, "Version");
         Txt(p, "JumpKeyLabel", "jump_key");

@@ -38,8 +38,7 @@ public struct AbstractNode
 
         var ix = Mathf.Min(xc1, xc2);
         var iy = Mathf.Min(yc1, yc2);
-        var i = Mathf.Min(iy, ix);
-        return i;
+        return Mathf.Min(iy, ix);
     }
 
 }

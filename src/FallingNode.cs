@@ -158,7 +158,6 @@ public class FallingNode : MonoBehaviour {
 		// * time.
 		float t = (Game.timer + randomTimeOffset) % (time * 2f);
 		t = Mathf.PingPong(t / time, 1f);
-		float dist = topPos.y - bottomPos.y;
 
 		float t2 = ((Game.timer + randomTimeOffset) * randomRotationSpeedMod) % (time * 2f);
 		t2 = Mathf.PingPong(t2 / time, 1f);
@@ -169,8 +168,7 @@ public class FallingNode : MonoBehaviour {
 
 		Vector2 pos = Vector2.Lerp(topPos, bottomPos, t);
 		_rigidbody2D.position = pos;
-		float up = Mathf.Lerp(-rotationVal, rotationVal, t2);
-		_rigidbody2D.rotation = baseRotation + up;
+		_rigidbody2D.rotation = baseRotation + Mathf.Lerp(-rotationVal, rotationVal, t2);
 	}	
 
 	private void OnDespawned() {

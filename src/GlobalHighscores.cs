@@ -192,8 +192,7 @@ public class GlobalHighscores
 
     private static void Sort(List<HighscoreContainer> entries)
     {
-        Comparison<HighscoreContainer> comparison = CompareEntries;
-        entries.Sort(comparison);
+        entries.Sort(CompareEntries);
     }
 
     private static int CompareEntries(HighscoreContainer a, HighscoreContainer b)

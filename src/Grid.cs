@@ -198,8 +198,7 @@ public class Grid
                 if (Mathf.Abs(newNodes[i].x - newNodes[i - 1].x) < dToEdge)
                 {
 
-                    var dolo = (new Vector2(newNodes[i].x - newNodes[i - 1].x, newNodes[i].y - newNodes[i - 1].y).magnitude) - newNodes[i - 1].size;
-                    var dTon = Mathf.FloorToInt(dolo);
+                    var dTon = Mathf.FloorToInt((new Vector2(newNodes[i].x - newNodes[i - 1].x, newNodes[i].y - newNodes[i - 1].y).magnitude) - newNodes[i - 1].size);
                     if (dTon < dToEdge)
                     {
                         dToEdge = dTon;

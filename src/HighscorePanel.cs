@@ -189,8 +189,7 @@ public class HighscorePanel : MonoBehaviour
     /// </summary>
     private void Sort()
     {
-        Comparison<HighscorePanelEntry> comp = CompareEntries;
-        Entries.Sort(comp);
+        Entries.Sort(CompareEntries);
 
         for (int i = 0; i < Entries.Count; i++)
         {

@@ -263,9 +263,7 @@ public class LinkedNode : MonoBehaviour
 			{
 				if(GameSettings.CurrentMode == GameMode.Labyrinth || (rand.Next(0,100) < GameSettings.MinimumLinkedNodeChance))
 				{
-					SquareLinkType next = (SquareLinkType)rand.Next(1,5);
-
-					LinkTable[x,y]=next;
+					LinkTable[x,y]=(SquareLinkType)rand.Next(1,5);
 				}
 				else
 				{

@@ -425,7 +425,6 @@ public class ModeSelectCube : MonoBehaviour {
 
 		RealTimeTcpLogger.TrySend("bravafen." + Settings.LoggingVersion + ".modesPurchasedMenu." + BRAVAFENStoreWrapper.ProductToGameMode(product) + ":1|c", true);
 
-		GameMode mode = BRAVAFENStoreWrapper.ProductToGameMode(product);
         SetPurchaseInfo();
 	}
 }

@@ -55,9 +55,7 @@ public class PlayerAngleHandler : MonoBehaviour
 
 	public Vector3 GetJumpAngle()
 	{
-		var v = (Vector2) jumpAngle.normalized;
-
-		return v;
+		return (Vector2) jumpAngle.normalized;
 	}
 
 	public void SetDirectly(Vector3 newAngle)

@@ -124,9 +124,7 @@ public class RandomLaser : MonoBehaviour {
 		while(t < 1) {
 			// A zero time makes t infinite at once and ends the loop in one frame.
 			t += Time.deltaTime / time;
-			var width = Mathf.Lerp(start, target, t);
-
-			curWidth = width;
+			curWidth = Mathf.Lerp(start, target, t);
 
 			yield return null;
 		}

@@ -102,7 +102,7 @@ class RealTimeAsyncTcpLogger
         try
         {
             Socket client = (Socket)ar.AsyncState;
-            int bytesSent = client.EndSend(ar);
+            client.EndSend(ar);
             // Shutting down the send side before closing lets the server read the whole line.
             client.Shutdown(SocketShutdown.Send);
             client.Close();

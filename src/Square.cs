@@ -73,8 +73,7 @@ public class Square:IComparable<Square>, IEquatable<Square>
 
 	public override int GetHashCode()
 	{
-        int tmphash = unchecked(x * 397 ^ y);
-        return tmphash;
+        return unchecked(x * 397 ^ y);
 	}
 
     /// <summary>

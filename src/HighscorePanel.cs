@@ -200,11 +200,11 @@ public class HighscorePanel : MonoBehaviour
             entry.Number.text = string.Empty + (i + 1);
         }
 
-        Vector3 temp = Prefab.GetComponent<RectTransform>().anchoredPosition3D;
+        Vector3 templatePosition = Prefab.GetComponent<RectTransform>().anchoredPosition3D;
         for (int i = 0; i < Entries.Count; i++)
         {
             RectTransform rt = Entries[i].GetComponent<RectTransform>();
-            rt.anchoredPosition3D = temp + Vector3.down * i * offsetPerEntry;
+            rt.anchoredPosition3D = templatePosition + Vector3.down * i * offsetPerEntry;
         }
     }
 
@@ -232,7 +232,7 @@ public class HighscorePanel : MonoBehaviour
 
         LoadingIcon.SetActive(false);
 
-        Vector3 temp = Prefab.GetComponent<RectTransform>().anchoredPosition3D;
+        Vector3 templatePosition = Prefab.GetComponent<RectTransform>().anchoredPosition3D;
         float yOffset = 0;
         int number = 1;
 
@@ -247,7 +247,7 @@ public class HighscorePanel : MonoBehaviour
             rt.localScale = Vector2.one;
             rt.localRotation = Quaternion.identity;
             
-            rt.anchoredPosition3D = temp + Vector3.down * yOffset;
+            rt.anchoredPosition3D = templatePosition + Vector3.down * yOffset;
             yOffset += offsetPerEntry;
             entry.Init(number, highscore, isFacebook: facebook, ownsGameMode: ownsGameMode);
             number++;

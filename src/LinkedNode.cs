@@ -86,12 +86,12 @@ public class LinkedNode : MonoBehaviour
 
 		intensity = Mathf.Clamp(intensity, 0, 2);
 
-		float chanceToBreak = Mathf.Lerp(GameSettings.MinimumLinkedNodeChance,GameSettings.MaximumLinkedNodeChance,intensity);
+		float linkChance = Mathf.Lerp(GameSettings.MinimumLinkedNodeChance,GameSettings.MaximumLinkedNodeChance,intensity);
 
 		foreach(Node n in sqr.SpawnedNodes)
 		{
 			// distance > 0 keeps the origin square free of links.
-			if(rand.Next(0, 100) < chanceToBreak && distance > 0 && !n.unlinkable)
+			if(rand.Next(0, 100) < linkChance && distance > 0 && !n.unlinkable)
 			{
 				MakeLink(n,sqr, rand);
 			}

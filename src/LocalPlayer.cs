@@ -287,13 +287,13 @@ public class LocalPlayer : BasePlayer {
 
 
         if (Settings.CameraShakesEnabled) {
-            var vector1 = (playerDir - (Vector3) Random.insideUnitCircle).normalized;
+            var shakeDirection = (playerDir - (Vector3) Random.insideUnitCircle).normalized;
             // The shake grows from a speed of 25 up to 100 units per second, and softer landings
             // (higher landValue) shake less.
-            var num = Mathf.InverseLerp(25, 100, prevFixedUpdatePlayerDir.magnitude/Time.fixedDeltaTime);
-            num *= (1 - landValue);
-            num = Mathf.Clamp01(num);
-            CameraShake.ShakeAll(CameraShake.ShakeType.LocalPosition, Settings.MaxCameraShakesAtOnce, vector1 * num, Random.insideUnitSphere * 0.2f * num, 1, 45, 1, 1);
+            var shakeStrength = Mathf.InverseLerp(25, 100, prevFixedUpdatePlayerDir.magnitude/Time.fixedDeltaTime);
+            shakeStrength *= (1 - landValue);
+            shakeStrength = Mathf.Clamp01(shakeStrength);
+            CameraShake.ShakeAll(CameraShake.ShakeType.LocalPosition, Settings.MaxCameraShakesAtOnce, shakeDirection * shakeStrength, Random.insideUnitSphere * 0.2f * shakeStrength, 1, 45, 1, 1);
         }
 
         base.Land(n, normalizedParam, acceleration, landLerp, landValue, up, debugObj);

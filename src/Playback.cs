@@ -83,11 +83,11 @@ public class Playback : MonoBehaviour
 
 					var debugObj = new JObject();
 
-                    var n = Game.grid.GetSquareFromGridPosition(gridX, gridY);
+                    var square = Game.grid.GetSquareFromGridPosition(gridX, gridY);
                     // A missing square or a node index that is out of range skips the landing
                     // instead of throwing.
-                    if(n != null && n.SpawnedNodes.Count > sqrNode){
-                        var node = n.SpawnedNodes[sqrNode];
+                    if(square != null && square.SpawnedNodes.Count > sqrNode){
+                        var node = square.SpawnedNodes[sqrNode];
                          Ghost.Land(node, normalizedParameter, acceleration, landingLerp, landValue, up, debugObj);
                     }
 

@@ -170,7 +170,7 @@ public class RandomLaser : MonoBehaviour {
 	/// </summary>
 	public static void Spawn(System.Random rand) {
 
-		var nodePos = new Vector2(BRAVAFENRandom.RandomFloatRange(-1, 1, rand), BRAVAFENRandom.RandomFloatRange(-1, 1, rand)).normalized*100;
+		var offset = new Vector2(BRAVAFENRandom.RandomFloatRange(-1, 1, rand), BRAVAFENRandom.RandomFloatRange(-1, 1, rand)).normalized*100;
 		Vector2 point;
 		Vector2 direction = new Vector2(BRAVAFENRandom.RandomFloatRange(-1, 1, rand), BRAVAFENRandom.RandomFloatRange(-1, 1, rand)).normalized;
 
@@ -180,7 +180,7 @@ public class RandomLaser : MonoBehaviour {
 			direction = new Vector2(-direction.y, direction.x);
 		}
 		else {
-			point = nodePos + (Game.centerOfFrame  + (Vector2)Game.player.playerDir * BRAVAFENRandom.RandomFloatRange(0, 10, rand)  + Vector2.up*BRAVAFENRandom.RandomFloatRange(0, 20, rand));
+			point = offset + (Game.centerOfFrame  + (Vector2)Game.player.playerDir * BRAVAFENRandom.RandomFloatRange(0, 10, rand)  + Vector2.up*BRAVAFENRandom.RandomFloatRange(0, 20, rand));
 		}
 
 		// Avoids angles close to the last two beams; in OneNode a close match cancels the spawn

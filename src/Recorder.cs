@@ -135,20 +135,20 @@ public class Recording
 
     public void RecordEvent(int ts, EventType eventType, JObject data)
     {
-        var i = new RecordingEvent
+        var newEvent = new RecordingEvent
         {
             TimeSteps = ts,
             Type = eventType,
             Data = data
         };
-        RecordedEvents.Add(i);
+        RecordedEvents.Add(newEvent);
     }
 
     public void DeSerialize(JArray json)
     {
         foreach (var token in json)
         {
-            var i = new RecordingEvent
+            var newEvent = new RecordingEvent
             {
                 TimeSteps = token["ts"].Value<int>(),
                 Type = (EventType) token["t"].Value<int>()
@@ -157,9 +157,9 @@ public class Recording
             if (data != null)
             {
 				// The cast throws if "data" is not a JSON object.
-				i.Data = (JObject)data;
+				newEvent.Data = (JObject)data;
             }
-            RecordedEvents.Add(i);
+            RecordedEvents.Add(newEvent);
         }
     }
 
@@ -168,14 +168,14 @@ public class Recording
         var arr = new JArray();
         foreach (var recordedEvent in RecordedEvents)
         {
-            var i = new JObject
+            var eventJson = new JObject
             {
                 { "ts", recordedEvent.TimeSteps }, 
                 { "t", (int) recordedEvent.Type }
             };
-            if(recordedEvent.Data != null) i.Add("data", recordedEvent.Data);
+            if(recordedEvent.Data != null) eventJson.Add("data", recordedEvent.Data);
 
-            arr.Add(i);
+            arr.Add(eventJson);
         }
         return arr;
     }

@@ -26,10 +26,10 @@ public class SettingsPanel : MonoBehaviour {
     /// Swaps the shader on the shared materials, so every object using them changes at once.
     /// </summary>
     public void SetLitMaterials () {
-        Shader mat = Shader.Find(Settings.UseLights ? "MatCap/Vertex/Textured Lit" : "MatCap/Vertex/Textured Multiply");
+        Shader shader = Shader.Find(Settings.UseLights ? "MatCap/Vertex/Textured Lit" : "MatCap/Vertex/Textured Multiply");
 
         foreach (Material m in ingameMats) {
-            m.shader = mat;
+            m.shader = shader;
         }
     }
 

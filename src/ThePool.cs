@@ -57,14 +57,14 @@ public class ThePool : MonoBehaviour
             actualPosition = transform.position.y;
             return;
         }
-        float num = this.basePoolSpeed * Game.gameSpeed;
-        this.actualPosition += num * Time.deltaTime;
+        float poolSpeed = this.basePoolSpeed * Game.gameSpeed;
+        this.actualPosition += poolSpeed * Time.deltaTime;
         // When visible, the pool moves at a steady speed. When off screen it jumps up to
         // actualPosition, so it never falls behind its ideal track, but a Lerp catch-up can leave
         // it ahead.
         if (this.frontRenderer.isVisible || GameSettings.CurrentMode == GameMode.NoMistakes)
         {
-            this.transform.position = new Vector3(Mathf.Lerp(this.transform.position.x, Game.player.transform.position.x, Time.deltaTime), this.transform.position.y + num * Time.deltaTime, 0f);
+            this.transform.position = new Vector3(Mathf.Lerp(this.transform.position.x, Game.player.transform.position.x, Time.deltaTime), this.transform.position.y + poolSpeed * Time.deltaTime, 0f);
         }
         else
         {

@@ -152,12 +152,12 @@ public class TutorialCanvas : MonoBehaviour
         }
         else if (this.CurrentWaitingMode == InputWaitingMode.WaitingForFlip && Input.anyKeyDown)
         {
-            var keyCode2 = ((KeyCode[]) Enum.GetValues(typeof (KeyCode))).FirstOrDefault(Input.GetKey);
+            var keyCode = ((KeyCode[]) Enum.GetValues(typeof (KeyCode))).FirstOrDefault(Input.GetKey);
             // The flip key must differ from the jump key, so the two actions stay distinct.
-            if (InputManager.IsValidInput(keyCode2) && keyCode2 != InputManager.JumpKey)
+            if (InputManager.IsValidInput(keyCode) && keyCode != InputManager.JumpKey)
             {
                 Time.timeScale = GameSettings.TimeScale;
-                InputManager.FlipKey = keyCode2;
+                InputManager.FlipKey = keyCode;
                 this.CurrentWaitingMode = InputWaitingMode.None;
                 Game.Instance.Input.Flip();
                 this.InvalidButtonPressText.SetActive(false);

@@ -43,9 +43,9 @@ public class Wobble : MonoBehaviour
             }
             // A per-vertex phase offset; at i = 0 this is a float division by zero, giving
             // infinity, unless index 0 is the ignored one.
-            float num = offsetVal / i;
+            float phaseOffset = offsetVal / i;
             var unit3 = RandomOffset[i];
-            poss[i] = basePos[i] + Vector3.Lerp(-unit3 * val, unit3 * val, curve.Evaluate(Mathf.PingPong((Time.time + baseRandomOffset + num) * speed, 1f)));
+            poss[i] = basePos[i] + Vector3.Lerp(-unit3 * val, unit3 * val, curve.Evaluate(Mathf.PingPong((Time.time + baseRandomOffset + phaseOffset) * speed, 1f)));
         }
         // Writes every vertex each frame through m.mesh.
         m.mesh.vertices = poss.ToArray();

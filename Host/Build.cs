@@ -54,7 +54,7 @@ public class PlaceName : MonoBehaviour
 /// Small builders for scene objects and prefabs. Roots are made inactive, so nothing wakes before its fields are set;
 /// Wake activates the roots of a scene at the end of its builder.
 /// </summary>
-static class B
+static class Build
 {
     static readonly List<GameObject> roots = new List<GameObject>();
 
@@ -72,7 +72,7 @@ static class B
         return Go(name, parent, new[] { typeof(RectTransform) }.Concat(types).ToArray());
     }
 
-    public static Transform T(string name, Transform parent, params Type[] types) { return Ui(name, parent, types).transform; }
+    public static Transform Group(string name, Transform parent, params Type[] types) { return Ui(name, parent, types).transform; }
     public static T Get<T>(GameObject go) where T : Component { return go.GetComponent<T>(); }
     public static T Add<T>(string name, Transform parent) where T : Component { return Ui(name, parent, typeof(T)).GetComponent<T>(); }
     public static GameObject Off(GameObject go) { go.SetActive(false); return go; }

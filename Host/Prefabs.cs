@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using static B;
+using static Build;
 
 /// <summary>
 /// The prefab assets: those Resources.Load finds by path, and those the scenes' fields point at (pools, Library).

@@ -4,7 +4,7 @@ using System.Linq;
 using Thinksquirrel.Utilities;
 using UnityEngine;
 using UnityEngine.UI;
-using static B;
+using static Build;
 
 /// <summary>
 /// The builders of the three scenes: the start scene (SplashScreen), the menu (MainMenu) and the game (MainScene).
@@ -45,7 +45,7 @@ static class Scenes
         MenuStateMachine m = Get<MenuStateMachine>(Go("Menu", null, typeof(MenuStateMachine), typeof(MainMenu), typeof(MenuSoundTrigger)));
         m.VariablePlayerShading = Art<Texture2D>("Player");
         m.BasePlayerShading = Art<Texture2D>("PlayerBase");
-        Transform ui = T("Canvas", null, typeof(Canvas));
+        Transform ui = Group("Canvas", null, typeof(Canvas));
 
         // The state groups start inactive: MenuStateMachine.Start turns on the first one
         Transform intro = Off(Ui("Intro", ui)).transform;
@@ -113,8 +113,8 @@ static class Scenes
         cube.TargetTransform = Go("Target", cube.transform).transform;
         cube.curve = Linear();
         cube.Canvases = Enumerable.Range(0, 4).Select(i => Face(i, cube, m.HighscorePrompt)).ToArray();
-        cube.DeathImageBase = (RectTransform)Add<Image>("Death", T("Deaths", sel)).transform;
-        cube.AchievementBase = (RectTransform)Add<Image>("Unique", T("Uniques", sel)).transform;
+        cube.DeathImageBase = (RectTransform)Add<Image>("Death", Group("Deaths", sel)).transform;
+        cube.AchievementBase = (RectTransform)Add<Image>("Unique", Group("Uniques", sel)).transform;
         cube.UnlocksAtLevelText = Txt(sel, "UnlocksAt").gameObject;
         Button play = Btn(sel, "Play", null, cube, "StartGame", -1000);
         play.gameObject.AddComponent<OnButton>().Key = KeyCode.Return;
@@ -133,7 +133,7 @@ static class Scenes
         f.BGGradient = Get<SpriteRenderer>(Go("Gradient", t, typeof(SpriteRenderer)));
         f.title = Txt(t, "Title");
         f.description = Txt(t, "Description");
-        Transform scores = T("Scores", t);
+        Transform scores = Group("Scores", t);
         f.NormalPanel = scores.gameObject;
         Txt(scores, "BestLabel", "best");
         f.greatestTime = Txt(scores, "Best");
@@ -142,13 +142,13 @@ static class Scenes
         f.LegacyScore = Txt(scores, "Legacy", "legacy_score").gameObject;
         f.ChallengeButton = Btn(scores, "Challenge", "challenge", f, "StartGameFromHighscore").gameObject;
         f.ChallengePrompt = Off(Txt(scores, "ChallengePrompt", "challenge_prompt").gameObject);
-        Transform paragon = T("Paragon", scores);
+        Transform paragon = Group("Paragon", scores);
         f.ParagonPanel = paragon.gameObject;
         f.ParagonPointText = Txt(paragon, "PointsLabel");
         f.VitalityBonusText = Txt(paragon, "VitalityLabel");
         f.ParagonModifier = Txt(paragon, "Vitality");
         f.ParagonModImage = Add<Image>("VitalityBar", paragon);
-        f.AchievementImage = (RectTransform)Add<Image>("Unique", T("Uniques", scores)).transform;
+        f.AchievementImage = (RectTransform)Add<Image>("Unique", Group("Uniques", scores)).transform;
         f.HighscorePrompt = highscorePrompt;
 
         Button toggle = Btn(t, "Highscores", null, cube, "ToggleGlobalhighscores");
@@ -189,7 +189,7 @@ static class Scenes
         pp.Anim = Get<Animator>(pp.gameObject);
         pp.Btn = pb;
         Txt(pp.transform, "Title", "perks");
-        pp.Grid = T("Grid", pp.transform);
+        pp.Grid = Group("Grid", pp.transform);
         pp.DescriptionText = Txt(pp.transform, "Description");
         Button choice = Btn(pp.transform, "PerkChoice", null);
         choice.gameObject.AddComponent<Outline>();
@@ -218,7 +218,7 @@ static class Scenes
         sp.TimerToggle = Control<Toggle>(p, "Timer", sp, "ToggleTimer");
         sl.BoostDirectionPrompt = Txt(p, "JumpDirectionLabel");
         sp.JumpDirToggle = Control<Toggle>(p, "JumpDirection", sp, "ToggleJumpDir");
-        Transform lights = T("LightsRow", p);
+        Transform lights = Group("LightsRow", p);
         sl.Lights = Txt(lights, "LightsLabel");
         sp.LightToggle = Control<Toggle>(lights, "Lights", sp, "ToggleLights");
         sl.Notifications = Txt(p, "NotificationsLabel");
@@ -232,7 +232,7 @@ static class Scenes
         Txt(p, "FlipKeyLabel", "flip_key");
         sp.FlipButton = Label(Btn(p, "FlipKey", null, sp, "SetControls", false));
         sp.PressButton = Off(Txt(p, "PressKey", "press_key").gameObject);
-        Transform res = T("Resolution", p);
+        Transform res = Group("Resolution", p);
         sp.ResolutionPanel = res.gameObject;
         Btn(res, "Smaller", "previous", sp, "SetResolution", false);
         sp.ResolutionText = Txt(res, "Size");
@@ -249,13 +249,13 @@ static class Scenes
     static PurchasePrompt Purchase(Transform parent)
     {
         PurchasePrompt p = Get<PurchasePrompt>(Off(Ui("PurchasePrompt", parent, typeof(Animator), typeof(PurchasePrompt))));
-        Transform bundle = T("Bundle", p.transform);
+        Transform bundle = Group("Bundle", p.transform);
         p.PromptPanel = bundle.gameObject;
         Txt(bundle, "Offer", "bundle_offer");
         Price(bundle).Product = BRAVAFENProduct.ALL_GAME_MODES;
         Btn(bundle, "BuyAll", "buy_all", p, "Purchase");
         Txt(Control<Toggle>(bundle, "DontShowAgain", p, "SetDontShowAgain").transform, "Label", "dont_show_again");
-        Transform single = T("Single", p.transform);
+        Transform single = Group("Single", p.transform);
         p.SuggestionPanel = single.gameObject;
         Txt(single, "Offer", "single_offer");
         p.OtherPrice = Price(single);
@@ -286,7 +286,7 @@ static class Scenes
         cam.gameObject.AddComponent<OffScreenBoulderSpawner>();
         cam.gameObject.AddComponent<CameraWobble>().OtherObjectsToRotate = new GameObject[0];
 
-        Transform ui = T("Canvas", null, typeof(Canvas), typeof(IngameGUI));
+        Transform ui = Group("Canvas", null, typeof(Canvas), typeof(IngameGUI));
         Text timer = Txt(ui, "Timer");
         Btn(ui, "Menu", "menu", Get<IngameGUI>(ui.gameObject), "BackToMenu");
         PurchasePrompt prompt = Purchase(ui);
@@ -336,8 +336,8 @@ static class Scenes
         Transform t = e.transform;
         e.DescriptionText = Txt(t, "Cause");
         e.SurvivalTimeText = Txt(t, "TimeLabel");
-        e.TimeText = Txt(T("TimePanel", t, typeof(Animator)), "Time");
-        e.RetryText = Label(Btn(T("RetryRow", t), "Retry", null, e, "Retry"));
+        e.TimeText = Txt(Group("TimePanel", t, typeof(Animator)), "Time");
+        e.RetryText = Label(Btn(Group("RetryRow", t), "Retry", null, e, "Retry"));
         e.ReturnText = Label(Btn(t, "Return", null, e, "ReturnToMainMenu"));
         e.ProgressionPanel = Paragon(t, "Progress", null);
         LevelupPopup l = Get<LevelupPopup>(Off(Ui("LevelUp", t, typeof(Animator), typeof(LevelupPopup))));

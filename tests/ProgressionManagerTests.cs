@@ -40,7 +40,7 @@ public class ProgressionManagerTests
         Assert.Equal(2.6, ProgressionManager.GetParagonPointModifier(GameMode.Hard), 3);
         Assert.InRange(ProgressionManager.GetTimeToRefill(GameMode.Hard), 31100, 31104);
 
-        // Two days later the bonus is full again.
+        // Three days later the bonus is full again.
         PlayerPrefs.SetString("Hard_vitalityModTime", DateTime.Now.AddDays(-3).ToString(CultureInfo.InvariantCulture));
         Assert.Equal(3.5f, ProgressionManager.GetParagonPointModifier(GameMode.Hard));
         Assert.Equal(0, ProgressionManager.GetTimeToRefill(GameMode.Hard));

@@ -94,8 +94,8 @@ public class ServicesTests : IDisposable
 						int read = client.GetStream().Read(request, 0, request.Length);
 						if (!System.Text.Encoding.ASCII.GetString(request, 0, read).Contains("AuthenticateMobileUser"))
 							continue;
-						byte[] token = System.Text.Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 14\r\nConnection: close\r\n\r\n{\"Token\":\"t1\"}");
-						client.GetStream().Write(token, 0, token.Length);
+						byte[] reply = System.Text.Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 14\r\nConnection: close\r\n\r\n{\"Token\":\"t1\"}");
+						client.GetStream().Write(reply, 0, reply.Length);
 					}
 				}
 			}
